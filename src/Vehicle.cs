@@ -17,12 +17,12 @@ public class Vehicle : MonoBehaviour
 	private int nearestID = 0;
 	private GameObject go;
 	private game_manager_script scpt;
-	private bool firstTime = true;
+	protected bool firstTime = true;
 	/// <summary>
 	/// Index of the next checkpoint to hit; it starts at lapMax, so the first pass through
 	/// checkpoints[0] counts as crossing the start line.
 	/// </summary>
-	private int check;
+	protected int check;
 
 	//Global varianble declaration
 	private Wheel[] wheels;
@@ -63,7 +63,7 @@ public class Vehicle : MonoBehaviour
 	private float clutchedEngineRPM;
 	private float currentEnginePower; //The current power being put out by the engine
 
-	private float currentSpeed;
+	protected float currentSpeed;
 
 	private WheelFrictionCurve wfc;
 	private WheelFrictionCurve wfcS;
@@ -106,7 +106,7 @@ public class Vehicle : MonoBehaviour
 	public GameObject chocFX;
 
 	//Others
-	private bool initRaceTruck = true;
+	protected bool initRaceTruck = true;
 
 	private Transform tarjette;
 	private Transform tarjette2;
@@ -114,11 +114,11 @@ public class Vehicle : MonoBehaviour
 	private GameObject tarjette2GO;
 
 	private float timer;
-	private float initTime = 0;
-	private float lapTimer;
-	private float initLapTime = 0;
+	protected float initTime = 0;
+	protected float lapTimer;
+	protected float initLapTime = 0;
 	private int lapNum;
-	private bool endRace;
+	protected bool endRace;
 
 	public GameObject bodyObj;
 	public GameObject cockpitObj;
@@ -182,7 +182,7 @@ public class Vehicle : MonoBehaviour
 		}
 	}
 
-	public void Update () 
+	public virtual void Update () 
 	{
 		// During the start phase the truck follows the waypoints at no more than 60 km/h; once
 		// raceInit goes false it gets full speed and the race and lap timers start.
@@ -259,7 +259,7 @@ public class Vehicle : MonoBehaviour
 		bodyObj.SetActiveRecursively(true);
 	}
 
-	public void OnTriggerEnter(Collider other)
+	public virtual void OnTriggerEnter(Collider other)
 	{
 		// Checkpoint 0 counts only after every other checkpoint has been passed in order, which
 		// blocks shortcuts; check runs from 1 to lapMax, so the course must have at least lapMax+1
