@@ -18,12 +18,19 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1;
+		private float level = 1;
 		public float pitch = 1;
 		public bool loop;
 		private bool playing;
 
 		public bool isPlaying { get { return playing; } }
+
+		// Kept within 0..1, as the engine does.
+		public float volume
+		{
+			get { return level; }
+			set { level = Mathf.Clamp01(value); }
+		}
 
 		// Starts the clip, or carries on after Pause.
 		public void Play() { playing = true; }
