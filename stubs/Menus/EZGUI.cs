@@ -52,9 +52,12 @@ public class UIPanelManager : MonoBehaviour
 
 	public UIPanelBase CurrentPanel { get; private set; }
 
+	/// <summary>Shows the panel and puts away the one shown before.</summary>
 	public virtual void BringIn(int panelIndex)
 	{
+		if (CurrentPanel != null) CurrentPanel.gameObject.SetActiveRecursively(false);
 		CurrentPanel = panels[panelIndex];
+		CurrentPanel.gameObject.SetActiveRecursively(true);
 	}
 }
 
@@ -77,6 +80,7 @@ public class UIScrollList : MonoBehaviour
 	public virtual void AddItem(GameObject item)
 	{
 		items.Add(item);
+		item.transform.parent = transform;
 	}
 
 	public virtual void ScrollListTo(float pos)
