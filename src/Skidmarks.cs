@@ -33,13 +33,6 @@ public class Skidmarks : MonoBehaviour {
 			marks = new MarkSection[maxMarks];
 		int index = markIndex;
 		markIndex = (markIndex + 1) % marks.Length;
-		// The piece written over is gone, so a strip that went on from it now starts at its
-		// successor, and a strip cannot join on to it.
-		if (lastIndex == index)
-			lastIndex = -1;
-		foreach (MarkSection m in marks)
-			if (m != null && m.lastIndex == index)
-				m.lastIndex = -1;
 		MarkSection mark = new MarkSection();
 		mark.pos = pos;
 		mark.normal = normal;

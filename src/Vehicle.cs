@@ -17,12 +17,12 @@ public class Vehicle : MonoBehaviour
 	private int nearestID = 0;
 	private GameObject go;
 	private game_manager_script scpt;
-	protected bool firstTime = true;
+	private bool firstTime = true;
 	/// <summary>
 	/// Index of the next checkpoint to hit; it starts at lapMax, so the first pass through
 	/// checkpoints[0] counts as crossing the start line.
 	/// </summary>
-	protected int check;
+	private int check;
 
 	//Global varianble declaration
 	private Wheel[] wheels;
@@ -63,7 +63,7 @@ public class Vehicle : MonoBehaviour
 	private float clutchedEngineRPM;
 	private float currentEnginePower; //The current power being put out by the engine
 
-	protected float currentSpeed;
+	private float currentSpeed;
 
 	private WheelFrictionCurve wfc;
 	private WheelFrictionCurve wfcS;
@@ -209,16 +209,8 @@ public class Vehicle : MonoBehaviour
 		}
 		else GetInput();
 			
-		// Forward velocity in m/s times 3.6 gives km/h; it is negative when reversing.
-		currentSpeed = transform.InverseTransformDirection(rigidbody.velocity).z * 3.6f;
-		Check_If_Car_Is_Flipped(); //Next few lines calculate general values utilized in later calculations
-		ApplySteering();
-		SoundManager();
-		UpdateGears();
+		Drive();
 		scpt.vitesse = Mathf.FloorToInt(currentSpeed);
-		getNearest();
-		ApplyThrottle(); //Applies throttle
-		UpdateWheelGraphics();
 		// The race ends after lapMax+1 start-line crossings, because the first crossing only
 		// starts lap counting; gameMode 1 never ends here.
 		if(lapNum == game_manager_script.lapMax+1 && scene_manager_script.gameMode != 1)
@@ -245,6 +237,22 @@ public class Vehicle : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// One frame of driving from the current throttle and steer; vehicleia drives with it too.
+	/// </summary>
+	public void Drive()
+	{
+		// Forward velocity in m/s times 3.6 gives km/h; it is negative when reversing.
+		currentSpeed = transform.InverseTransformDirection(rigidbody.velocity).z * 3.6f;
+		Check_If_Car_Is_Flipped(); //Next few lines calculate general values utilized in later calculations
+		ApplySteering();
+		SoundManager();
+		UpdateGears();
+		getNearest();
+		ApplyThrottle(); //Applies throttle
+		UpdateWheelGraphics();
+	}
+
 	public void FixedUpdate(){ApplyStabilizator(); }
 
 	public void camIn()
@@ -259,7 +267,7 @@ public class Vehicle : MonoBehaviour
 		bodyObj.SetActiveRecursively(true);
 	}
 
-	public virtual void OnTriggerEnter(Collider other)
+	public void OnTriggerEnter(Collider other)
 	{
 		// Checkpoint 0 counts only after every other checkpoint has been passed in order, which
 		// blocks shortcuts; check runs from 1 to lapMax, so the course must have at least lapMax+1
@@ -267,20 +275,32 @@ public class Vehicle : MonoBehaviour
 		if(other==game_manager_script.checkpoints[0] && check == game_manager_script.lapMax)
 		{
 			// The first crossing is the race start, so no lap time is stored.
+			countPlayerLap(!firstTime);
 			if(firstTime) firstTime = false;
 			else 
 			{
-				scpt.stopLapTimer();
-				scpt.startLapTimer();
 				stopLapTimer();
 				startLapTimer();
 			}
 			check = 1;
-			game_manager_script.lapNum++;
 			lapNum++;
 			truckClassReference.lap = truckClassReference.lap+1;
 		}
 		else if(other == game_manager_script.checkpoints[check]) check++;
+	}
+
+	/// <summary>
+	/// The player's share of a lap: the HUD lap timer (not on the first crossing) and
+	/// game_manager_script.lapNum. vehicleia keeps its laps to itself.
+	/// </summary>
+	public virtual void countPlayerLap(bool timed)
+	{
+		if(timed)
+		{
+			scpt.stopLapTimer();
+			scpt.startLapTimer();
+		}
+		game_manager_script.lapNum++;
 	}
 
 	public void OnCollisionEnter(Collision col)

@@ -12,9 +12,19 @@ public class vehicleia : Vehicle
 	/// Set by game_manager_script.initTrucks: 3 on the easiest setting, 1 or 2 on the hardest.
 	/// </summary>
 	public int difficulty = 3;
+	/// <summary>
+	/// This truck's own inputs: Vehicle.throttle and steer are static and belong to the player's
+	/// truck, so they are swapped in only while this truck drives.
+	/// </summary>
+	private float ownThrottle;
+	private float ownSteer;
 
 	public override void Update ()
 	{
+		float playerThrottle = throttle;
+		float playerSteer = steer;
+		throttle = ownThrottle;
+		steer = ownSteer;
 		GetAutomaticInput();
 		// 60 km/h during the start phase and after the last lap, as for the player. Once the race
 		// is on, each difficulty step above 1 takes 10 km/h off the player's top speed of 160:
@@ -33,14 +43,7 @@ public class vehicleia : Vehicle
 		}
 		else if(endRace) maxSpeed = 60;
 
-		currentSpeed = transform.InverseTransformDirection(rigidbody.velocity).z * 3.6f;
-		Check_If_Car_Is_Flipped();
-		ApplySteering();
-		SoundManager();
-		UpdateGears();
-		getNearest();
-		ApplyThrottle();
-		UpdateWheelGraphics();
+		Drive();
 		// Same end as Vehicle's: the first start-line crossing only starts lap counting.
 		if(truckClassReference.lap == game_manager_script.lapMax+1 && scene_manager_script.gameMode != 1)
 		{
@@ -49,25 +52,17 @@ public class vehicleia : Vehicle
 		}
 		if(initTime!=0) truckClassReference.totalTime = Time.time - initTime;
 		if(initLapTime!=0) lapTimer = Time.time - initLapTime;
+		ownThrottle = throttle;
+		ownSteer = steer;
+		throttle = playerThrottle;
+		steer = playerSteer;
 	}
 
 	/// <summary>
-	/// Vehicle's checkpoint rule (checkpoint 0 counts only after the others in order), counting
-	/// the lap and lap time of this truck alone.
+	/// Vehicle's checkpoint rule counts the lap in truckClassReference; the player's lap count and
+	/// HUD lap timer stay untouched.
 	/// </summary>
-	public override void OnTriggerEnter(Collider other)
+	public override void countPlayerLap(bool timed)
 	{
-		if(other==game_manager_script.checkpoints[0] && check == game_manager_script.lapMax)
-		{
-			if(firstTime) firstTime = false;
-			else
-			{
-				stopLapTimer();
-				startLapTimer();
-			}
-			check = 1;
-			truckClassReference.lap = truckClassReference.lap+1;
-		}
-		else if(other == game_manager_script.checkpoints[check]) check++;
 	}
 }

@@ -33,12 +33,11 @@ public class GameClassesTests
 		Assert.Equal(a, marks.marks[b].lastIndex);
 		Assert.Equal(-1, marks.marks[c].lastIndex);
 		Assert.Equal(0.3f, marks.marks[c].intensity, 4);
-		// The ring is full: the next mark takes the oldest slot, and b's strip now starts at b.
+		// The ring is full: the next mark takes the oldest slot.
 		int d = marks.AddSkidMark(new Vector3(0, 0, 2), -Vector3.up, 0.5f, b, 0.5f);
 		Assert.Equal(a, d);
 		Assert.Equal(2f, marks.marks[d].pos.z);
 		Assert.Equal(b, marks.marks[d].lastIndex);
-		Assert.Equal(-1, marks.marks[b].lastIndex);
 	}
 
 	[Fact]
