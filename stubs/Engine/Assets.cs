@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 
 		public Material() { }
 	}
@@ -20,9 +19,6 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		RGB24 = 3,
-		RGBA32 = 4,
 		ARGB32 = 5
 	}
 

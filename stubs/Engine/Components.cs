@@ -42,13 +42,6 @@ namespace UnityEngine
 	{
 		public Material material;
 		public Bounds bounds;
-		public bool enabled = true;
-
-		public Material sharedMaterial
-		{
-			get { return material; }
-			set { material = value; }
-		}
 	}
 
 	// Serializable, so an instantiated copy gets states of its own.
@@ -58,7 +51,6 @@ namespace UnityEngine
 		public string name;
 		public float speed = 1;
 		public float normalizedTime;
-		public float time;
 	}
 
 	public class Animation : Behaviour
@@ -97,19 +89,13 @@ namespace UnityEngine
 
 	public class TouchScreenKeyboard
 	{
-		private static TouchScreenKeyboard shown;
-		public string text;
 		private bool isActive;
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType)
 		{
-			TouchScreenKeyboard keyboard = new TouchScreenKeyboard { text = text, isActive = true };
-			shown = keyboard;
 			Debug.Log("TouchScreenKeyboard opened");
-			return keyboard;
+			return new TouchScreenKeyboard { isActive = true };
 		}
-
-		public static bool visible { get { return shown != null && shown.isActive; } }
 
 		// Hiding prints once; a keyboard already hidden stays quiet.
 		public bool active
@@ -119,7 +105,6 @@ namespace UnityEngine
 			{
 				if (isActive && !value) Debug.Log("TouchScreenKeyboard hidden");
 				isActive = value;
-				if (value) shown = this;
 			}
 		}
 	}

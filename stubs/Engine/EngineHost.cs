@@ -26,7 +26,7 @@ namespace UnityEngine
 		private static Vector2? click;
 		private static readonly List<Request> loads = new List<Request>();
 		private static HashSet<(GameObject, BoxCollider)> inside = new HashSet<(GameObject, BoxCollider)>();
-		private static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
+		private static readonly Dictionary<(Type, string), (MethodInfo method, Type parameter)[]> methods = new Dictionary<(Type, string), (MethodInfo, Type)[]>();
 
 		internal class Invocation
 		{
@@ -102,15 +102,19 @@ namespace UnityEngine
 					mb.started = true;
 					Call(mb, "Start", null, false);
 				}
-			Broadcast("FixedUpdate");
-			CheckTriggers();
+			// No physics step while paused (timeScale 0).
+			if (Time.deltaTime > 0)
+			{
+				Broadcast("FixedUpdate");
+				CheckTriggers();
+			}
 			Broadcast("Update");
 
 			foreach (Invocation inv in invokes.ToArray())
 				if (!inv.done && Time.time >= inv.due)
 				{
 					inv.done = true;
-					if (!inv.owner.destroyed) Call(inv.owner, inv.method, null, false);
+					Call(inv.owner, inv.method, null, false);
 				}
 			invokes.RemoveAll(i => i.done);
 
@@ -190,12 +194,15 @@ namespace UnityEngine
 			pending.Clear();
 			foreach (GameObject go in list) go.pending = false;
 			foreach (GameObject go in list)
-				if (Live(go) && go.activeSelf) Awaken(go);
+				if (Active(go)) Awaken(go);
 		}
 
 		// ---- objects ----
 
 		internal static bool Live(GameObject go) { return !go.destroyed && !go.prefab && !go.pending; }
+
+		// Live, with its own active flag on: its scripts run.
+		internal static bool Active(GameObject go) { return Live(go) && go.activeSelf; }
 
 		// Found by Find, FindWithTag and FindObjectsOfType.
 		internal static bool Visible(GameObject go) { return !go.destroyed && !go.prefab && go.activeSelf; }
@@ -253,7 +260,7 @@ namespace UnityEngine
 			if (c is MonoBehaviour)
 			{
 				StopCoroutines((MonoBehaviour)c);
-				CancelInvokes((MonoBehaviour)c, null);
+				CancelInvokes((MonoBehaviour)c);
 			}
 		}
 
@@ -302,7 +309,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(MonoBehaviour mb)
 		{
-			if (mb.awoken && !mb.destroyed && Live(mb.gameObject) && mb.gameObject.activeSelf)
+			if (mb.awoken && !mb.destroyed && Active(mb.gameObject))
 				Call(mb, mb.enabledState ? "OnEnable" : "OnDisable", null, false);
 		}
 
@@ -310,7 +317,7 @@ namespace UnityEngine
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			foreach (GameObject go in objects)
-				if (Live(go) && go.activeSelf)
+				if (Active(go))
 					foreach (Component c in go.components)
 						if (c is MonoBehaviour) list.Add((MonoBehaviour)c);
 			return list;
@@ -319,7 +326,7 @@ namespace UnityEngine
 		// An awake, enabled script of a live active object (and started, when asked).
 		private static bool Runs(MonoBehaviour mb, bool started)
 		{
-			return !mb.destroyed && mb.awoken && mb.enabledState && mb.gameObject.activeSelf && Live(mb.gameObject) && (mb.started || !started);
+			return !mb.destroyed && mb.awoken && mb.enabledState && Active(mb.gameObject) && (mb.started || !started);
 		}
 
 		private static void Broadcast(string method)
@@ -343,7 +350,7 @@ namespace UnityEngine
 		// Engine events (triggers, collisions) to the awake scripts of a live active object.
 		private static void Send(GameObject go, string method, object value)
 		{
-			if (!Live(go) || !go.activeSelf) return;
+			if (!Active(go)) return;
 			foreach (Component c in go.components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
@@ -355,16 +362,15 @@ namespace UnityEngine
 		// as a coroutine. An exception is printed as an ERROR line and the game goes on, as in the engine.
 		internal static bool Call(MonoBehaviour mb, string name, object value, bool hasValue)
 		{
-			MethodInfo[] found = Methods(mb.GetType(), name);
+			(MethodInfo method, Type parameter)[] found = Methods(mb.GetType(), name);
 			if (found.Length == 0) return false;
-			MethodInfo m = found[0];
-			foreach (MethodInfo f in found)
-				if (f.GetParameters().Length == (hasValue ? 1 : 0)) { m = f; break; }
+			(MethodInfo method, Type parameter) m = found[0];
+			foreach ((MethodInfo method, Type parameter) f in found)
+				if ((f.parameter != null) == hasValue) { m = f; break; }
 			object result;
 			try
 			{
-				ParameterInfo[] ps = m.GetParameters();
-				result = m.Invoke(mb, ps.Length == 0 ? null : new object[] { Convert(value, ps[0].ParameterType) });
+				result = m.method.Invoke(mb, m.parameter == null ? null : new object[] { Convert(value, m.parameter) });
 			}
 			catch (Exception e)
 			{
@@ -375,14 +381,20 @@ namespace UnityEngine
 			return true;
 		}
 
-		private static MethodInfo[] Methods(Type type, string name)
+		// The methods of that name taking at most one parameter, each with its parameter's type (null
+		// for none); looked up once per (type, name).
+		private static (MethodInfo method, Type parameter)[] Methods(Type type, string name)
 		{
-			MethodInfo[] found;
+			(MethodInfo, Type)[] found;
 			if (methods.TryGetValue((type, name), out found)) return found;
-			List<MethodInfo> list = new List<MethodInfo>();
+			List<(MethodInfo, Type)> list = new List<(MethodInfo, Type)>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-					if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) list.Add(m);
+				{
+					if (m.Name != name || m.IsGenericMethodDefinition) continue;
+					ParameterInfo[] ps = m.GetParameters();
+					if (ps.Length <= 1) list.Add((m, ps.Length == 0 ? null : ps[0].ParameterType));
+				}
 			return methods[(type, name)] = list.ToArray();
 		}
 
@@ -401,7 +413,6 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine c = new Coroutine { owner = owner, routine = routine };
-			if (routine == null) { c.done = true; return c; }
 			coroutines.Add(c);
 			Step(c);
 			return c;
@@ -434,10 +445,10 @@ namespace UnityEngine
 				if (ReferenceEquals(c.owner, owner)) c.done = true;
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
+		private static void CancelInvokes(MonoBehaviour owner)
 		{
 			foreach (Invocation i in invokes)
-				if (ReferenceEquals(i.owner, owner) && (method == null || i.method == method)) i.done = true;
+				if (ReferenceEquals(i.owner, owner)) i.done = true;
 		}
 
 		// ---- physics stand-in ----
@@ -450,11 +461,11 @@ namespace UnityEngine
 			List<GameObject> bodies = new List<GameObject>();
 			foreach (GameObject go in objects)
 			{
-				if (!Live(go) || !go.activeSelf) continue;
+				if (!Active(go)) continue;
 				foreach (Component c in go.components)
 				{
 					BoxCollider box = c as BoxCollider;
-					if (box != null && !box.destroyed && box.isTrigger && box.enabled) triggers.Add(box);
+					if (box != null && !box.destroyed && box.isTrigger) triggers.Add(box);
 					if (c is Rigidbody && !c.destroyed && !bodies.Contains(go)) bodies.Add(go);
 				}
 			}
@@ -474,7 +485,6 @@ namespace UnityEngine
 			return new Collision
 			{
 				gameObject = other,
-				collider = other.GetComponent<Collider>(),
 				relativeVelocity = new Vector3(0, 0, speed),
 				contacts = new ContactPoint[] { new ContactPoint { point = obj.transform.position } }
 			};
@@ -482,7 +492,7 @@ namespace UnityEngine
 
 		// ---- Instantiate ----
 
-		internal static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
+		internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject source = original as GameObject;
 			if (original is Component) source = ((Component)original).gameObject;
@@ -496,8 +506,8 @@ namespace UnityEngine
 				foreach (KeyValuePair<Object, Object> pair in new List<KeyValuePair<Object, Object>>(map))
 					if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
 				copy.name = source.name + "(Clone)";
-				copy.transform.position = place ? position : source.transform.position;
-				copy.transform.rotation = place ? rotation : source.transform.rotation;
+				copy.transform.position = position;
+				copy.transform.rotation = rotation;
 			}
 			finally { Release(); }
 			return original is Component ? map[original] : copy;
@@ -511,7 +521,6 @@ namespace UnityEngine
 			go.activeSelf = source.activeSelf;
 			go.transform.lp = source.transform.lp;
 			go.transform.lr = source.transform.lr;
-			go.transform.ls = source.transform.ls;
 			map[source] = go;
 			map[source.transform] = go.transform;
 			foreach (Component c in source.components)
@@ -525,7 +534,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Scripts: their serialized fields (public and not [NonSerialized], or [SerializeField]);
+		// Scripts: their serialized fields (public and not [NonSerialized]);
 		// the engine's own components: all their fields.
 		private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
@@ -539,7 +548,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-				if (all || f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.Name.StartsWith("<"))
+				if (all || f.IsPublic)
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 			}
 		}

@@ -14,11 +14,6 @@ namespace UnityEngine
 
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 
-		public float magnitude { get { return (float)System.Math.Sqrt(x * x + y * y); } }
-
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
@@ -66,21 +61,12 @@ namespace UnityEngine
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
-		// Component-wise product (used for scales).
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
-		// Equal when closer than the engine's tolerance (1e-5).
-		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 
 		public override string ToString()
 		{
@@ -139,7 +125,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Degrees360(ex), Degrees360(ey), Degrees360(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		private static float Degrees360(double radians)
@@ -151,21 +136,17 @@ namespace UnityEngine
 		}
 
 		// The rotation whose z axis points along forward and whose y axis is as close to up as possible.
-		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+		public static Quaternion LookRotation(Vector3 forward)
 		{
 			Vector3 zAxis = forward.normalized;
 			if (zAxis.sqrMagnitude == 0) return identity;
-			Vector3 xAxis = Vector3.Cross(up, zAxis);
+			Vector3 xAxis = Vector3.Cross(Vector3.up, zAxis);
 			if (xAxis.sqrMagnitude < 1e-10f)
 				xAxis = Vector3.right - zAxis * Vector3.Dot(Vector3.right, zAxis);
-			if (xAxis.sqrMagnitude < 1e-10f)
-				xAxis = Vector3.Cross(Vector3.forward, zAxis);
 			xAxis = xAxis.normalized;
 			Vector3 yAxis = Vector3.Cross(zAxis, xAxis);
 			return FromAxes(xAxis, yAxis, zAxis);
 		}
-
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		// From an orthonormal basis (the columns of a rotation matrix).
 		private static Quaternion FromAxes(Vector3 c0, Vector3 c1, Vector3 c2)
@@ -259,7 +240,6 @@ namespace UnityEngine
 	{
 		public const float PI = (float)System.Math.PI;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
 
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
 		public static float Cos(float f) { return (float)System.Math.Cos(f); }
@@ -277,7 +257,6 @@ namespace UnityEngine
 		public static float Sign(float f) { return f >= 0 ? 1f : -1f; }
 
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
 		// t is clamped to 0..1.
@@ -302,28 +281,18 @@ namespace UnityEngine
 			return Clamp(t - Floor(t / length) * length, 0f, length);
 		}
 
+		// Critically damped spring towards target over Time.deltaTime, as the engine computes it:
+		// smoothTime is roughly the time to get there, the velocity is carried in currentVelocity, and
+		// it never overshoots.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-
-		// Critically damped spring towards target, as the engine computes it: smoothTime is roughly
-		// the time to get there, the velocity is carried in currentVelocity, and it never overshoots.
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
+			float deltaTime = Time.deltaTime;
 			smoothTime = Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
 			float x = omega * deltaTime;
 			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
 			float change = current - target;
 			float originalTo = target;
-			float maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
 			target = current - change;
 			float temp = (currentVelocity + omega * change) * deltaTime;
 			currentVelocity = (currentVelocity - omega * temp) * exp;
@@ -337,17 +306,10 @@ namespace UnityEngine
 		}
 	}
 
-	// The engine's random numbers, from one System.Random that setting seed recreates.
+	// The engine's random numbers, from one System.Random.
 	public static class Random
 	{
-		private static int seedValue = System.Environment.TickCount;
-		private static System.Random generator = new System.Random(seedValue);
-
-		public static int seed
-		{
-			get { return seedValue; }
-			set { seedValue = value; generator = new System.Random(value); }
-		}
+		private static readonly System.Random generator = new System.Random(System.Environment.TickCount);
 
 		// 0..1, both ends included.
 		public static float value { get { return generator.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
@@ -385,11 +347,8 @@ namespace UnityEngine
 		public float a;
 
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
-		public static Color white { get { return new Color(1, 1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0, 1); } }
 	}
 
 	public struct Bounds
@@ -398,7 +357,5 @@ namespace UnityEngine
 		public Vector3 size;
 
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-
-		public Vector3 extents { get { return size * 0.5f; } }
 	}
 }

@@ -42,12 +42,7 @@ namespace UnityEngine
 		// component); the copy is named "X(Clone)" and lives in the scene.
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return EngineHost.Clone(original, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return EngineHost.Clone(original, false, Vector3.zero, Quaternion.identity);
+			return EngineHost.Clone(original, position, rotation);
 		}
 
 		// Takes effect at the end of the frame.
@@ -116,7 +111,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			Component c = EngineHost.AddRaw(this, componentType);
-			if (c is MonoBehaviour && EngineHost.Live(this) && activeSelf) EngineHost.Awaken((MonoBehaviour)c);
+			if (c is MonoBehaviour && EngineHost.Active(this)) EngineHost.Awaken((MonoBehaviour)c);
 			return c;
 		}
 
@@ -129,17 +124,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-
 		public void SendMessage(string methodName) { EngineHost.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { EngineHost.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { EngineHost.SendMessage(this, methodName, null, false, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { EngineHost.SendMessage(this, methodName, value, true, options); }
 
 		// An active scene object by name, or by path "a/b" (a leading "/" means from the root).
 		public static GameObject Find(string name)
@@ -169,12 +156,9 @@ namespace UnityEngine
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 	}
 
 	public class Component : Object
@@ -189,12 +173,6 @@ namespace UnityEngine
 			set { gameObject.name = value; }
 		}
 
-		public string tag
-		{
-			get { return gameObject.tag; }
-			set { gameObject.tag = value; }
-		}
-
 		// The game object's active flag.
 		public bool active
 		{
@@ -203,21 +181,12 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-
-		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
-		public Collider collider { get { return gameObject.collider; } }
-		public Renderer renderer { get { return gameObject.renderer; } }
-		public Camera camera { get { return gameObject.camera; } }
-		public GUITexture guiTexture { get { return gameObject.guiTexture; } }
-		public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
-		public Animation animation { get { return gameObject.animation; } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
 	}
 
 	public class Behaviour : Component
@@ -246,12 +215,9 @@ namespace UnityEngine
 		// Runs the routine at once up to its first yield, then each frame as its yields allow.
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 
 		// Calls the method by name after time seconds of scaled time.
 		public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, due = Time.time + time }); }
-		public void CancelInvoke() { EngineHost.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { EngineHost.CancelInvokes(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

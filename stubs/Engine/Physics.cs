@@ -10,10 +10,8 @@ namespace UnityEngine
 		public Vector3 centerOfMass;
 		public bool freezeRotation;
 		public float mass = 1;
-		public bool isKinematic;
 
 		// Forces are accepted and dropped: nothing moves the body but the host.
-		public void AddForce(Vector3 force) { }
 		public void AddRelativeForce(Vector3 force) { }
 		public void AddForceAtPosition(Vector3 force, Vector3 position) { }
 	}
@@ -27,7 +25,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool isTrigger;
-		public bool enabled = true;
 		private PhysicMaterial physicMaterial;
 
 		// As in the engine, a collider without a material reads as the default one.
@@ -59,13 +56,11 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point;
-		public Vector3 normal;
 	}
 
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
 		public ContactPoint[] contacts;
 		public Vector3 relativeVelocity;
 	}
@@ -74,7 +69,6 @@ namespace UnityEngine
 	{
 		public float spring;
 		public float damper;
-		public float targetPosition;
 	}
 
 	public struct WheelFrictionCurve
@@ -93,7 +87,6 @@ namespace UnityEngine
 		public float forwardSlip;
 		public float sidewaysSlip;
 		public Collider collider;
-		public float force;
 	}
 
 	public class WheelCollider : Collider

@@ -22,13 +22,9 @@ namespace UnityEngine
 		public static int height { get; set; } = 768;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public TouchPhase phase;
 	}
 
 	public static class Input
@@ -37,7 +33,6 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		private static Touch[] current = new Touch[0];
-		private static bool touchesNew;
 
 		public static Vector3 acceleration { get; set; }
 
@@ -48,8 +43,6 @@ namespace UnityEngine
 		}
 
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
 		// True during the first frame after the key went down.
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -66,28 +59,17 @@ namespace UnityEngine
 
 		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 
-		// Screen pixels, origin bottom-left. A finger new since the last call is Began for one frame,
-		// a moved one Moved; then they are Stationary. No positions: all fingers lifted.
+		// Screen pixels, origin bottom-left. No positions: all fingers lifted.
 		public static void SetTouches(params Vector2[] positions)
 		{
-			Touch[] next = new Touch[positions.Length];
-			for (int i = 0; i < positions.Length; i++)
-			{
-				TouchPhase phase = i >= current.Length ? TouchPhase.Began
-					: (positions[i] - current[i].position).magnitude > 0 ? TouchPhase.Moved : current[i].phase;
-				next[i] = new Touch { fingerId = i, position = positions[i], phase = phase };
-			}
-			current = next;
-			touchesNew = true;
+			current = new Touch[positions.Length];
+			for (int i = 0; i < positions.Length; i++) current[i].position = positions[i];
 		}
 
 		internal static void NextFrame()
 		{
 			down = pressed;
 			pressed = new HashSet<KeyCode>();
-			if (!touchesNew)
-				for (int i = 0; i < current.Length; i++) current[i].phase = TouchPhase.Stationary;
-			touchesNew = false;
 		}
 
 		internal static void Reset()
@@ -154,16 +136,15 @@ namespace UnityEngine
 				string[] p = line.Split(' ');
 				if (p.Length != 3) continue;
 				string value = Uri.UnescapeDataString(p[2]);
-				prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture)
-					: p[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+				prefs[Uri.UnescapeDataString(p[1])] = p[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
 			}
 		}
 
-		public static void Save()
+		private static void Save()
 		{
 			List<string> lines = new List<string>();
 			foreach (KeyValuePair<string, object> kv in Prefs)
-				lines.Add((kv.Value is int ? "i " : kv.Value is float ? "f " : "s ") + Uri.EscapeDataString(kv.Key) + " "
+				lines.Add((kv.Value is float ? "f " : "s ") + Uri.EscapeDataString(kv.Key) + " "
 					+ Uri.EscapeDataString(System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
 			File.WriteAllLines(FilePath, lines);
 		}
@@ -181,14 +162,9 @@ namespace UnityEngine
 		}
 
 		public static string GetString(string key) { return Get(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static float GetFloat(string key) { return Get(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-		public static int GetInt(string key) { return Get(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetInt(string key, int value) { Set(key, value); }
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
 		public static void DeleteKey(string key)
@@ -207,7 +183,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { EngineHost.Output(message == null ? "Null" : message.ToString()); }
-		public static void LogError(object message) { EngineHost.Output("ERROR " + message); }
 	}
 
 	public static class Resources
@@ -227,8 +202,6 @@ namespace UnityEngine
 		{
 			Record("DrawTexture " + (image != null ? image.name : "null"), position);
 		}
-
-		public static bool Button(Rect position, string text) { return Button(position, text, null); }
 
 		public static bool Button(Rect position, string text, GUIStyle style)
 		{
@@ -279,9 +252,6 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName) { }
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 

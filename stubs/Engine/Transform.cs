@@ -1,4 +1,4 @@
-// Stand-in for the engine's Transform: local position/rotation/scale under a parent, the world values
+// Stand-in for the engine's Transform: local position and rotation under a parent, the world values
 // and conversions derived from them, child lookup by path and enumeration of children in order.
 using System.Collections;
 using System.Collections.Generic;
@@ -11,13 +11,10 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		internal Vector3 lp;
 		internal Quaternion lr = Quaternion.identity;
-		internal Vector3 ls = Vector3.one;
 
 		internal Transform() { }
 
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
-		public Vector3 localScale { get { return ls; } set { ls = value; } }
 
 		public Vector3 localEulerAngles
 		{
@@ -44,7 +41,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		// Setting it keeps the world position and rotation.
@@ -65,18 +61,16 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 point)
 		{
-			Vector3 v = lp + lr * Vector3.Scale(ls, point);
+			Vector3 v = lp + lr * point;
 			return parentT == null ? v : parentT.TransformPoint(v);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			if (parentT != null) point = parentT.InverseTransformPoint(point);
-			Vector3 v = Quaternion.Inverse(lr) * (point - lp);
-			return new Vector3(v.x / ls.x, v.y / ls.y, v.z / ls.z);
+			return Quaternion.Inverse(lr) * (point - lp);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		// Degrees around the local axes.
@@ -107,10 +101,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
 
 		public bool IsChildOf(Transform parent)
 		{

@@ -11,13 +11,12 @@ namespace Boo.Lang.Runtime
 	{
 		public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
 		public static string op_Addition(string lhs, object rhs) { return lhs + rhs; }
-		public static string op_Addition(object lhs, string rhs) { return lhs + rhs; }
 
 		// The value itself when it already is of toType; numbers and strings are converted.
 		public static object Coerce(object value, Type toType)
 		{
 			if (value == null || toType.IsInstanceOfType(value)) return value;
-			if (value is IConvertible && (toType.IsPrimitive || toType == typeof(string) || toType == typeof(decimal)))
+			if (value is IConvertible && (toType.IsPrimitive || toType == typeof(string)))
 				return Convert.ChangeType(value, toType, CultureInfo.InvariantCulture);
 			throw new InvalidCastException("Cannot coerce " + value.GetType() + " to " + toType + ".");
 		}
