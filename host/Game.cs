@@ -15,7 +15,7 @@ public class Game
 		Commands["wait"] = a => Advance(F(a[1]));
 		Commands["press"] = a => Press(a);
 		Commands["type"] = a => Type(a[1], string.Join(" ", a.Skip(2)));
-		Commands["slide"] = a => { var s = Obj(a[1])?.GetComponent<EZGUIUISlider>(); if (s != null) s.Value = F(a[2]); };
+		Commands["slide"] = a => Obj(a[1]).GetComponent<EZGUIUISlider>().Value = F(a[2]);
 		Commands["axis"] = a => Input.SetAxis(a[1], F(a[2]));
 		Commands["key"] = a => Input.SetKey(a[1] == "any" ? KeyCode.Space : Enum.Parse<KeyCode>(a[1], true), a[2] == "down");
 		Commands["tilt"] = a => Input.acceleration = new Vector3(F(a[1]), F(a[2]), F(a[3]));
@@ -27,8 +27,8 @@ public class Game
 		Commands["screen"] = a => { Screen.width = int.Parse(a[1]); Screen.height = int.Parse(a[2]); };
 		Commands["platform"] = a => Application.platform = Enum.Parse<RuntimePlatform>(a[1], true);
 		Commands["language"] = a => Application.systemLanguage = Enum.Parse<SystemLanguage>(a[1], true);
-		Commands["activate"] = a => { var o = Obj(a[1]); if (o != null) o.active = true; };
-		Commands["deactivate"] = a => { var o = Obj(a[1]); if (o != null) o.active = false; };
+		Commands["activate"] = a => Obj(a[1]).active = true;
+		Commands["deactivate"] = a => Obj(a[1]).active = false;
 		Commands["spawn"] = a => new GameObject(a[1]).AddComponent(typeof(GUI_functions_script).Assembly.GetType(a[1], true));
 		Commands["where"] = a => Where(a[1]);
 		Commands["options"] = a => Options();
@@ -58,11 +58,15 @@ public class Game
 		catch (Exception e) { Say("error: " + a[0] + ": " + (e.InnerException ?? e).Message); }
 	}
 
-	public GameObject Obj(string name)
+	// An object by name or path; "player" is the player's truck, "truck0".."truck5" the race's trucks by their
+	// index in game_manager_script.truckArray (0..4 the opponents, 5 the player; 0 the player in training).
+	public static GameObject Obj(string name)
 	{
-		var o = GameObject.Find(name) ?? EngineHost.SceneObjects().FirstOrDefault(g => g.name == name || Path(g) == name);
-		if (o == null) Say("error: no object " + name);
-		return o;
+		var trucks = game_manager_script.truckArray;
+		var o = name == "player" ? GameObject.FindWithTag("Player")
+			: name.StartsWith("truck") && int.TryParse(name.Substring(5), out int i) && trucks != null && i < trucks.Length ? trucks[i]?.truck
+			: GameObject.Find(name) ?? EngineHost.SceneObjects().FirstOrDefault(g => g.name == name || Path(g) == name);
+		return o ?? throw new Exception("no object " + name);
 	}
 
 	public void Advance(float seconds)
@@ -90,13 +94,12 @@ public class Game
 		foreach (var d in EngineHost.Drawn) Say("drawn " + d);
 		foreach (var g in live)
 			if (g.GetComponent<AudioSource>() is AudioSource s && s.isPlaying)
-				Say("sound " + Path(g) + " " + (s.clip != null ? s.clip.name : "-") + " volume " + s.volume.ToString("0.###", CultureInfo.InvariantCulture));
+				Say("sound " + Path(g) + " " + (s.clip != null ? s.clip.name : "-") + " volume " + N(s.volume));
 	}
 
 	void Where(string name)
 	{
 		var o = Obj(name);
-		if (o == null) return;
 		var sprite = o.GetComponent<PackedSprite>();
 		Say("where " + name + " pos " + V(o.transform.position) + " rot " + V(o.transform.eulerAngles) + (sprite != null ? " screen " + V(sprite.screenPosition) : ""));
 	}
@@ -104,7 +107,6 @@ public class Game
 	void Press(string[] a)
 	{
 		var o = Obj(a[1]);
-		if (o == null) return;
 		if (a.Length > 3) o.SendMessage(a[2], Arg(string.Join(" ", a.Skip(3))));
 		else o.SendMessage(a[2]);
 	}
@@ -112,17 +114,16 @@ public class Game
 	void Options()
 	{
 		var args = new SN_OptionsMenuSliderInitValuesMessageArgs();
-		Obj("scene_manager")?.SendMessage("SN_getOptionsSliderValues", args);
-		Say("options " + string.Join(" ", new[] { args.slider1InitValue, args.slider2InitValue, args.slider3InitValue, args.slider4InitValue }.Select(v => v.ToString(CultureInfo.InvariantCulture))));
+		Obj("scene_manager").SendMessage("SN_getOptionsSliderValues", args);
+		Say("options " + string.Join(" ", new[] { args.slider1InitValue, args.slider2InitValue, args.slider3InitValue, args.slider4InitValue }.Select(N)));
 	}
 
 	void Type(string name, string text)
 	{
 		var o = Obj(name);
-		if (o == null) return;
 		if (o.GetComponent<UITextField>() is UITextField f) f.Text = text;
 		else if (o.GetComponent<UIInput>() is UIInput i) i.text = text;
-		else Say("error: no text field on " + name);
+		else throw new Exception("no text field on " + name);
 	}
 
 	void Scenes(bool always = false)
@@ -140,8 +141,9 @@ public class Game
 		return s;
 	}
 
-	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
-	static string V(Vector3 v) => string.Format(CultureInfo.InvariantCulture, "{0:0.###},{1:0.###},{2:0.###}", v.x, v.y, v.z);
+	public static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+	public static string N(float f) => f.ToString("0.###", CultureInfo.InvariantCulture);
+	public static string V(Vector3 v) => N(v.x) + "," + N(v.y) + "," + N(v.z);
 	public static string Path(GameObject g) => g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
 	public static void Say(string line) => EngineHost.Output(line);
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using static Build;
 
 // The scenes before the race, wired as the editor would: logo, scene_preload, scene_manager and the menu.
 public static class MenuScenes
@@ -39,7 +40,7 @@ public static class MenuScenes
 		m.loading_S = Loading("loadingScreen", m.gameObject);
 		m.textureMini = Tex("loadingMini", 480, 320);
 		string file = Path.Combine(AppContext.BaseDirectory, "texts.xml");
-		m.texte = new TextAsset(File.Exists(file) ? File.ReadAllText(file) : "") { name = "texts" };
+		m.texte = new TextAsset(File.ReadAllText(file)) { name = "texts" };
 		m.musiqueSource = m.gameObject.AddComponent<AudioSource>();
 		m.zik1 = new AudioClip { name = "zik1" };
 		m.zik2 = new AudioClip { name = "zik2" };
@@ -149,23 +150,5 @@ public static class MenuScenes
 		var t = Add<GUITexture>(name, parent);
 		t.texture = Tex(name, 1024, 768);
 		return t;
-	}
-
-	static Texture2D Tex(string name, int w, int h) => new Texture2D(w, h) { name = name };
-
-	static SpriteText Text(string name, GameObject parent, string text)
-	{
-		var t = Add<SpriteText>(name, parent);
-		t.Text = text;
-		return t;
-	}
-
-	static T Add<T>(string name, GameObject parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
-
-	static GameObject Obj(string name, GameObject parent = null)
-	{
-		var o = new GameObject(name);
-		if (parent != null) o.transform.parent = parent.transform;
-		return o;
 	}
 }

@@ -1,8 +1,9 @@
 using System.Linq;
 using UnityEngine;
+using static Build;
 
-// The race scenes, wired as the editor would: game_manager (with the truck prefabs), the HUD "gui_ingame Ipad",
-// the tracks scene_1..scene_3 and the results "GUI_fin Ipad". Art and sound are blank placeholders.
+// The race scenes, wired as the editor would: game_manager (with the truck prefabs), the HUD "gui_ingame Ipad"
+// (or "2"), the tracks scene_1..scene_3 and the results "GUI_fin Ipad" (or "2"). Art and sound are blank placeholders.
 // The race commands are in RaceCommands.cs.
 public static partial class RaceScenes
 {
@@ -12,13 +13,17 @@ public static partial class RaceScenes
 	public static void Register()
 	{
 		EngineHost.RegisterScene("game_manager", GameManager);
-		EngineHost.RegisterScene("gui_ingame Ipad", Hud);
+		// plateforme 3 (a phone or tablet) loads the "Ipad" scenes, 2 (the web player) the "2" ones.
+		foreach (string platform in new[] { "Ipad", "2" })
+		{
+			EngineHost.RegisterScene("gui_ingame " + platform, Hud);
+			EngineHost.RegisterScene("GUI_fin " + platform, Results);
+		}
 		for (int n = 1; n <= 3; n++)
 		{
 			int track = n;
 			EngineHost.RegisterScene("scene_" + track, () => Track(track));
 		}
-		EngineHost.RegisterScene("GUI_fin Ipad", Results);
 	}
 
 	static void GameManager()
@@ -55,7 +60,7 @@ public static partial class RaceScenes
 
 	// A truck prefab: the player's (tag Player, Vehicle, body "truck_body") or the opponents' (vehicleia,
 	// body "body" with "truck_body" and "truck_lp"). Wheels: front left, front right, rear left, rear right.
-	static GameObject Truck(string name, bool ai)
+	public static GameObject Truck(string name, bool ai)
 	{
 		var root = Obj(name);
 		root.AddComponent<Rigidbody>().mass = 1500;
@@ -164,7 +169,7 @@ public static partial class RaceScenes
 	// A round track of radius 60 + 20 n: 24 waypoints every 15 degrees (driven clockwise seen from above,
 	// from waypoint 0 at angle 0), the start line (cp0) at 60 degrees, cp1 at 180, cp2 at 270; the six
 	// start points from 45 down to 30 degrees, behind the line and off waypoints 0 and 23.
-	static void Track(int n)
+	public static void Track(int n)
 	{
 		float radius = 60 + 20 * n;
 		var path = Add<m>("waypoints").gameObject;
@@ -203,13 +208,12 @@ public static partial class RaceScenes
 		tv.gameObject.AddComponent<SmoothLookAt>().target = feeder.transform.Find("cp0");
 	}
 
-	static Collider Ground(string name, float friction)
+	static void Ground(string name, float friction)
 	{
 		var box = Add<BoxCollider>(name);
 		box.size = new Vector3(400, 1, 400);
 		box.transform.position = new Vector3(0, -0.5f, 0);
 		box.material = new PhysicMaterial { name = name, dynamicFriction = friction, staticFriction = friction };
-		return box;
 	}
 
 	// Puts t on the circle of that radius at that angle (degrees), facing the way the track is driven.
@@ -266,23 +270,5 @@ public static partial class RaceScenes
 		s.loop = looped;
 		if (looped) s.Play();
 		return s;
-	}
-
-	static UILabel Label(string name, GameObject parent, string text)
-	{
-		var l = Add<UILabel>(name, parent);
-		l.text = text;
-		return l;
-	}
-
-	static Texture2D Tex(string name) => new Texture2D(4, 4) { name = name };
-
-	static T Add<T>(string name, GameObject parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
-
-	static GameObject Obj(string name, GameObject parent = null)
-	{
-		var o = new GameObject(name);
-		if (parent != null) o.transform.parent = parent.transform;
-		return o;
 	}
 }

@@ -57,12 +57,12 @@ public class GameClassesTests
 	}
 
 	[Fact]
-	public void HarderAiTruckStillPullsAtASpeedWhereAnEasierOneStops()
+	public void HarderAiTruckStillPullsAtASpeedWhereAnEasierOneStopsWhateverThePlayerPresses()
 	{
 		vehicleia[] trucks = Race(1, 3);
 		foreach (vehicleia t in trucks)
-			t.rigidbody.velocity = new Vector3(0, 0, 145 / 3.6f);
-		Vehicle.throttle = 1;
+			t.rigidbody.velocity = t.transform.forward * (145 / 3.6f);
+		Vehicle.throttle = -1; // the player brakes
 		EngineHost.Frame(0.05f);
 		Assert.Equal(0f, RearTorque(trucks[0])); // start phase: both held to 60 km/h
 		Assert.Equal(0f, RearTorque(trucks[1]));
@@ -70,11 +70,12 @@ public class GameClassesTests
 		EngineHost.Frame(0.05f);
 		Assert.True(RearTorque(trucks[0]) > 0);
 		Assert.Equal(0f, RearTorque(trucks[1]));
+		Assert.Equal(-1f, Vehicle.throttle);
 	}
 
 	static float RearTorque(Vehicle v)
 	{
-		return v.transform.Find("RL Collider").GetComponent<WheelCollider>().motorTorque;
+		return v.transform.Find("wheel_RL Collider").GetComponent<WheelCollider>().motorTorque;
 	}
 
 	static void Pass(Vehicle v, int checkpoint)
@@ -85,9 +86,8 @@ public class GameClassesTests
 		EngineHost.Frame(0.05f);
 	}
 
-	// A race scene with the minimum Vehicle touches: waypoints, four trigger checkpoints, the
-	// game manager (its script disabled so its Start does not load the race scenes), the skid mark
-	// track and one AI truck per difficulty.
+	// The game's track 1 and opponent truck (host/RaceScenes), one truck per difficulty on the start
+	// points, and the game manager (its script disabled so its Start does not load the race scenes).
 	static vehicleia[] Race(params int[] difficulties)
 	{
 		EngineHost.Reset();
@@ -99,74 +99,21 @@ public class GameClassesTests
 			var manager = new GameObject("game_manager").AddComponent<game_manager_script>();
 			manager.fadePannel_S = new GameObject("fade").AddComponent<GUITexture>();
 			manager.enabled = false;
-			var track = new GameObject("track");
-			track.tag = "skidmark";
-			track.AddComponent<Skidmarks>();
-			var waypoints = new Transform[8];
-			for (int i = 0; i < waypoints.Length; i++)
+			RaceScenes.Track(1);
+			var prefab = RaceScenes.Truck("iaTruck", true).GetComponent<vehicleia>();
+			for (int i = 0; i < difficulties.Length; i++)
 			{
-				waypoints[i] = new GameObject("wp" + i).transform;
-				waypoints[i].position = new Vector3(0, 0, 10 * i);
+				Transform start = GameObject.Find("start" + (i + 1)).transform;
+				var truck = (vehicleia)Object.Instantiate(prefab, start.position, start.rotation);
+				truck.difficulty = difficulties[i];
+				truck.truckClassReference = new truckClass();
+				trucks.Add(truck);
 			}
-			game_manager_script.waypoints = waypoints;
-			var checkpoints = new Collider[4];
-			for (int i = 0; i < checkpoints.Length; i++)
-			{
-				var box = new GameObject("cp" + i).AddComponent<BoxCollider>();
-				box.transform.position = new Vector3(100 * (i + 1), 0, 0);
-				box.size = new Vector3(10, 10, 10);
-				box.isTrigger = true;
-				checkpoints[i] = box;
-			}
-			game_manager_script.checkpoints = checkpoints;
-			foreach (int d in difficulties)
-				trucks.Add(AiTruck(d));
 		});
 		EngineHost.LoadScene("ai_race");
 		game_manager_script.raceInit = true;
 		game_manager_script.lapNum = 0;
 		EngineHost.Frame(0.05f);
 		return trucks.ToArray();
-	}
-
-	static vehicleia AiTruck(int difficulty)
-	{
-		var truck = new GameObject("ai truck");
-		truck.AddComponent<Rigidbody>();
-		var v = truck.AddComponent<vehicleia>();
-		v.difficulty = difficulty;
-		v.truckClassReference = new truckClass();
-		v.gearArray = new float[] { 4, 2, 1 };
-		v.steeringreduction = 80;
-		v.centerOfMassObj = Part(truck, "com").transform;
-		v.brakeObject = Part(truck, "brake");
-		v.cockpitObj = Part(truck, "cockpit");
-		v.bodyObj = Part(truck, "body");
-		v.chocFX = Part(truck, "choc");
-		v.partL = Part(truck, "partL");
-		v.partL.AddComponent<ParticleEmitter>();
-		v.partR = Part(truck, "partR");
-		v.partR.AddComponent<ParticleEmitter>();
-		v.engineIdleSrc = truck.AddComponent<AudioSource>();
-		v.engineLowOnSrc = truck.AddComponent<AudioSource>();
-		v.engineHighOnSrc = truck.AddComponent<AudioSource>();
-		v.engineLowOffSrc = truck.AddComponent<AudioSource>();
-		v.frontWheels = new Transform[] { Wheel(truck, "FL"), Wheel(truck, "FR") };
-		v.rearWheels = new Transform[] { Wheel(truck, "RL"), Wheel(truck, "RR") };
-		return v;
-	}
-
-	static Transform Wheel(GameObject truck, string name)
-	{
-		var wheel = Part(truck, name);
-		wheel.AddComponent<Renderer>().bounds = new Bounds(Vector3.zero, Vector3.one);
-		return wheel.transform;
-	}
-
-	static GameObject Part(GameObject truck, string name)
-	{
-		var part = new GameObject(name);
-		part.transform.parent = truck.transform;
-		return part;
 	}
 }

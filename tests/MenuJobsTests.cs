@@ -2,6 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static HostRun;
 
 // Jobs 1, 3, 4, 6, 7 and 18 from the start, as the player runs them; then the race wizard's rules.
 public class MenuJobsTests
@@ -11,12 +12,12 @@ public class MenuJobsTests
 	[Fact]
 	public void Job1_LaunchGoesFromTheLogoToTheMenuWithMusicOfflineAndWithNoAdServer()
 	{
-		string offline = HostRun.Run("offline\nwait 0.03\ndump\nwait 3\ndump\n");
+		string offline = Run("offline\nwait 0.03\ndump\nwait 3\ndump\n");
 		Assert.Contains("drawn DrawTexture logo 1024x512 at 0,128", offline);
 		Assert.Contains("scenes: GUI_menu Ipad", offline);
 		Assert.Contains("sound scene_manager zik1 volume 0.25", offline);
 
-		string online = HostRun.Run(Menu + "dump\n");
+		string online = Run(Menu + "dump\n");
 		Assert.Contains("scenes: GUI_menu Ipad", online);
 		Assert.Contains("sound scene_manager zik1 volume 0.25", online);
 	}
@@ -25,14 +26,14 @@ public class MenuJobsTests
 	public void Job3_TheNameIsAskedOnceThenTheGreetingComesOnEveryLaunch()
 	{
 		string prefs = Path.GetTempFileName();
-		string first = HostRun.Run(Menu + "press GUI_functions validName\ndump\ntype nameField Bob\npress GUI_functions validName\ndump\n", prefs);
-		string[] parts = first.Split("> type");
-		Assert.Contains("text menuName/namePrompt: Enter your name", parts[0].Substring(parts[0].LastIndexOf("> dump")));
-		Assert.DoesNotContain("Welcome", parts[0]);
-		Assert.Contains("text menuBase/msg: Welcome - Bob", parts[1]);
-		Assert.DoesNotContain("namePrompt", parts[1]);
+		string first = Run(Menu + "press GUI_functions validName\ndump\ntype nameField Bob\npress GUI_functions validName\ndump\n", prefs);
+		string asked = After(first, "dump"), greeted = After(first, "dump", 1);
+		Assert.Contains("text menuName/namePrompt: Enter your name", asked);
+		Assert.DoesNotContain("Welcome", asked);
+		Assert.Contains("text menuBase/msg: Welcome - Bob", greeted);
+		Assert.DoesNotContain("namePrompt", greeted);
 
-		string second = HostRun.Run(Menu + "dump\n", prefs);
+		string second = Run(Menu + "dump\n", prefs);
 		Assert.Contains("text menuBase/msg: Welcome - Bob", second);
 		Assert.DoesNotContain("namePrompt", second);
 	}
@@ -41,13 +42,13 @@ public class MenuJobsTests
 	public void Job4_OptionsSetTheMusicVolumeAndComeBackOnTheNextLaunch()
 	{
 		string prefs = Path.GetTempFileName();
-		string first = HostRun.Run(Menu + "press GUI_functions togOpt\nslide slider1 0.8\npress GUI_functions updateSlider1\nwait 0.1\ndump\n"
+		string first = Run(Menu + "press GUI_functions togOpt\nslide slider1 0.8\npress GUI_functions updateSlider1\nwait 0.1\ndump\n"
 			+ "press scene_manager SN_setVolumeMusique 0.25\npress scene_manager SN_setVolumeFx 0.3\npress scene_manager SN_setSensitivity 0.7\nwait 0.1\ndump\noptions\n", prefs);
 		Assert.Contains("sound scene_manager zik1 volume 0.4", first);
 		Assert.Contains("sound scene_manager zik1 volume 0.2", first);
 		Assert.Contains("options 0.8 0.25 0.3 0.7", first);
 
-		string second = HostRun.Run(Menu + "dump\npress GUI_functions togOpt\noptions\n", prefs);
+		string second = Run(Menu + "dump\npress GUI_functions togOpt\noptions\n", prefs);
 		Assert.Contains("sound scene_manager zik1 volume 0.2", second);
 		Assert.Contains("options 0.8 0.25 0.3 0.7", second);
 	}
@@ -55,11 +56,10 @@ public class MenuJobsTests
 	[Fact]
 	public void Job6_CreditsHideTheTruckAndTheLinksOpen()
 	{
-		string run = HostRun.Run(Menu + "press GUI_functions togCred\ndump\npress GUI_functions link1\npress GUI_functions link2\npress GUI_functions link3\n"
+		string run = Run(Menu + "press GUI_functions togCred\ndump\npress GUI_functions link1\npress GUI_functions link2\npress GUI_functions link3\n"
 			+ "press GUI_functions link4\npress GUI_functions link5\npress GUI_functions togCred\ndump\n");
-		string[] parts = run.Split("> press GUI_functions link1");
-		Assert.DoesNotContain("sprite SPT_truck", parts[0].Substring(parts[0].LastIndexOf("> dump")));
-		Assert.Contains("sprite SPT_truck", parts[1]);
+		Assert.DoesNotContain("sprite SPT_truck", After(run, "dump"));
+		Assert.Contains("sprite SPT_truck", After(run, "dump", 1));
 		foreach (string url in new[] { "http://corporate.truckmaker.example", "http://www.gamestudio.example", "http://www.truckmaker.example",
 			"http://racing.truckmaker.example", "itms-apps://ax.search.itunes.apple.com/" })
 			Assert.Contains("OpenURL " + url, run);
@@ -68,7 +68,7 @@ public class MenuJobsTests
 	[Fact]
 	public void Job7_RaceSetUpEndsWithTheGameSceneAndTheChoicesSet()
 	{
-		string run = HostRun.Run(Menu + "press scene_manager SN_setInitValues\npress scene_manager SN_setGameMode 3\npress scene_manager SN_setChosenTrack 1\n"
+		string run = Run(Menu + "press scene_manager SN_setInitValues\npress scene_manager SN_setGameMode 3\npress scene_manager SN_setChosenTrack 1\n"
 			+ "press scene_manager SN_setChosenDifficulty 2\npress scene_manager SN_setChosenTruck 5\npress scene_manager SN_setPlayerName Ann\npress scene_manager SN_loadingOn\nsettings\ndump\n"
 			+ "press GUI_functions togRace\npress GUI_functions trainingSel\ndump\npress GUI_functions championSel\ndump\npress GUI_functions raceSel\npress GUI_functions trackSel2\ndump\n"
 			+ "press GUI_functions diffSel3\ndump\npress GUI_functions testRight\npress GUI_functions testRight\npress GUI_functions testLeft\nwhere carousel\n"
@@ -86,12 +86,12 @@ public class MenuJobsTests
 	public void Job18_TruckRollsWithTiltSpritesWrapKeyboardOpensAndTestingHelperErasesSettings()
 	{
 		string prefs = Path.GetTempFileName();
-		string first = HostRun.Run(Menu + "where scroll1\ntilt 0 0.3 0\nwait 2\nwhere SPT_truck\ntype nameField Bob\npress GUI_functions validName\nspawn TestingDeletePlayerPrefs\nwait 0.1\n", prefs);
+		string first = Run(Menu + "where scroll1\ntilt 0 0.3 0\nwait 2\nwhere SPT_truck\ntype nameField Bob\npress GUI_functions validName\nspawn TestingDeletePlayerPrefs\nwait 0.1\n", prefs);
 		Assert.Contains("where SPT_truck pos 0,0,0 rot 0,0,357", first);
 		Assert.True(int.Parse(Regex.Match(first, @"where scroll1 .* screen (-?\d+)").Groups[1].Value) > 1000);
 		Assert.Contains("TouchScreenKeyboard opened", first);
 		Assert.Contains("TouchScreenKeyboard hidden", first);
-		Assert.Contains("noName", HostRun.Run(Menu, prefs));
+		Assert.Contains("noName", Run(Menu, prefs));
 	}
 
 	static GUI_functions_script Wizard()

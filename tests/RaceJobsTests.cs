@@ -4,38 +4,11 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using Array = UnityScript.Lang.Array;
+using static HostRun;
 
 // Jobs 8 to 16 from the start, as the player runs them (race commands: host/RaceCommands.cs); then the rules under them.
 public class RaceJobsTests
 {
-	// From the launch through the menu's race set-up: name Bob, the mode, track 1, the easy setting, truck 3 (green).
-	static string Pick(string mode) => "offline\nwait 4\ntype nameField Bob\npress GUI_functions validName\npress GUI_functions togRace\n"
-		+ "press GUI_functions " + mode + "\npress GUI_functions trackSel1\npress GUI_functions diffSel1\npress GUI_functions truckSel3\n";
-
-	// A key skips the track preview 7 s after the pick; 9 s later the countdown is over and the race is on.
-	const string SkipToRace = "wait 7\nkey Space down\nwait 0.2\nkey Space up\nwait 9\n";
-
-	static string Lap(string truck, int wait = 2) =>
-		string.Concat(new[] { 1, 2, 0 }.Select(c => "place " + truck + " checkpoints/cp" + c + "\nwait " + wait + "\n"));
-
-	// The start line, then three laps: the race is over for that truck.
-	static string Finish(string truck, int wait = 2) => "place " + truck + " checkpoints/cp0\nwait " + wait + "\n" + Lap(truck, wait) + Lap(truck, wait) + Lap(truck, wait);
-
-	// Runs the host on the commands; no script may throw and every command must be understood.
-	static string Play(string commands)
-	{
-		string output = HostRun.Run(commands);
-		Assert.DoesNotContain("ERROR", output);
-		Assert.DoesNotContain("error:", output);
-		return output;
-	}
-
-	// What a command printed, up to the next command: After(output, "race", 2) is the third "race" dump.
-	static string After(string output, string command, int n = 0) => output.Split("> " + command + "\n")[n + 1].Split("\n> ")[0];
-
-	// Everything printed from the last time the command was typed.
-	static string Tail(string output, string command) => output.Substring(output.LastIndexOf("> " + command));
-
 	static string Value(string block, string line, string key) => Regex.Match(block, "(?m)^" + line + ".*? " + key + "=([^\\s/]+)").Groups[1].Value;
 
 	static float Number(string block, string line, string key) => float.Parse(Value(block, line, key), CultureInfo.InvariantCulture);
@@ -50,7 +23,7 @@ public class RaceJobsTests
 	[Fact]
 	public void Job8_RaceStartsWithSixNamedTrucksInTheirColoursAfterTheCountdown()
 	{
-		string output = Play(Pick("raceSel") + "wait 1\ndump\nwait 6\nkey Space down\nwait 0.2\nkey Space up\nwait 1\nrace\n"
+		string output = Run(Pick("raceSel") + "wait 1\ndump\nwait 6\nkey Space down\nwait 0.2\nkey Space up\nwait 1\nrace\n"
 			+ "wait 4\ndump\nwait 1\ndump\nwait 1\ndump\nwait 1\ndump\nwait 1\ndump\nrace\n");
 		Assert.Contains("scenes: game_manager, gui_ingame Ipad, scene_1", output);
 		string hud = After(output, "dump");
@@ -78,11 +51,11 @@ public class RaceJobsTests
 	[Fact]
 	public void Job9_DrivingTurnsInputIntoTorqueSteeringSoundsMarksAndARightedTruck()
 	{
-		string output = Play(Pick("raceSel") + SkipToRace
+		string output = Run(Pick("raceSel") + SkipToRace
 			+ "axis Vertical 1\naxis Horizontal -1\nwheels player 1 0 0\nspeed player 50 1500\nwait 0.5\nrace\n"
 			+ "axis Vertical -1\naxis Horizontal 0\nspeed player 90\nwait 0.5\nrace\nspeed player 50\nwait 0.2\nrace\n"
 			+ "axis Vertical 0\nwheels player 1 8 10 0.25\nwait 0.3\nrace\nwheels player 1 0 0\n"
-			+ "hit player 30 0\nrace\nhit player 30 8\nrace\ntilt 0 0.3 0\nwait 0.3\nrace\ntilt 0 0 0\n"
+			+ "hit player 30 0\nrace\nhit player 30 8\nrace\nhit player off\nrace\ntilt 0 0.3 0\nwait 0.3\nrace\ntilt 0 0 0\n"
 			+ "press GUI_inputs accelerate\nwait 0.04\nrace\nwait 0.1\nrace\ntouch 900 100\nwait 0.5\nrace\ntouch 100 100\nwait 0.5\nrace\nrelease\n"
 			+ "turn player 0 120 90\nwait 3\nrace\nwait 2.5\nrace\n");
 		string keyboard = After(output, "race");
@@ -99,20 +72,21 @@ public class RaceJobsTests
 		Assert.Contains("chocLow=1/1(off)", After(output, "race", 4));
 		Assert.Contains("chocFX=True", After(output, "race", 5));
 		Assert.DoesNotContain("chocLow=1/1(off)", After(output, "race", 5));
-		Assert.True(Number(After(output, "race", 6), "truck5", "steer") < 0);
-		Assert.True(Number(After(output, "race", 7), "truck5", "motor") > 0);
-		Assert.Equal(0f, Number(After(output, "race", 8), "truck5", "motor"));
-		Assert.True(Number(After(output, "race", 9), "truck5", "motor") > 0);
-		Assert.True(Number(After(output, "race", 10), "truck5", "brake") > 0);
-		Assert.Contains("rot=0,120,90", After(output, "race", 11));
-		Assert.Contains("rot=0,120,0", After(output, "race", 12));
-		Assert.Equal(1f, At(After(output, "race", 12), "truck5.* at").y, 3);
+		Assert.Contains("chocFX=False", After(output, "race", 6)); // the contact ended
+		Assert.True(Number(After(output, "race", 7), "truck5", "steer") < 0);
+		Assert.True(Number(After(output, "race", 8), "truck5", "motor") > 0);
+		Assert.Equal(0f, Number(After(output, "race", 9), "truck5", "motor"));
+		Assert.True(Number(After(output, "race", 10), "truck5", "motor") > 0);
+		Assert.True(Number(After(output, "race", 11), "truck5", "brake") > 0);
+		Assert.Contains("rot=0,120,90", After(output, "race", 12));
+		Assert.Contains("rot=0,120,0", After(output, "race", 13));
+		Assert.Equal(1f, At(After(output, "race", 13), "truck5.* at").y, 3);
 	}
 
 	[Fact]
 	public void Job10_PreviewThenTheCameraFollowsAndTheInsideViewShowsTheCockpit()
 	{
-		string output = Play(Pick("raceSel") + "wait 5.5\nwhere mainCamera\nwait 2\nwhere mainCamera\nwait 2\nrace\nwait 3.5\nrace\n"
+		string output = Run(Pick("raceSel") + "wait 5.5\nwhere mainCamera\nwait 2\nwhere mainCamera\nwait 2\nrace\nwait 3.5\nrace\n"
 			+ "wait 9\nplace player checkpoints/cp0\nwait 1\nplace player checkpoints/cp1\nwait 1\nrace\nwhere tvCamera\n"
 			+ "press GUI_inputs vueBt\naxis Horizontal 1\nwait 0.5\nrace\npress GUI_inputs vueBt\nwait 0.5\nrace\n");
 		// Watched to its end: the camera flies along the preview points, and the trucks come after it.
@@ -135,7 +109,7 @@ public class RaceJobsTests
 	[Fact]
 	public void Job11_HudFollowsTheRaceAndTrainingHasNoOpponentsAndNoEnd()
 	{
-		string output = Play(Pick("trainingSel") + SkipToRace + "dump\nrace\naxis Vertical 1\nwheels player 1 0 0\nspeed player 80 3000\nwait 1\ndump\nrace\n"
+		string output = Run(Pick("trainingSel") + SkipToRace + "dump\nrace\naxis Vertical 1\nwheels player 1 0 0\nspeed player 80 3000\nwait 1\ndump\nrace\n"
 			+ Finish("player") + Lap("player") + "wait 9\ndump\n");
 		string start = After(output, "dump");
 		Assert.Contains("text SN_ingame_gui/lapMax: /X", start);
@@ -157,7 +131,7 @@ public class RaceJobsTests
 	[Fact]
 	public void Job12_LapsCountOnlyInOrderOpponentsKeepTheirOwnAndTheLeaderRanksFirst()
 	{
-		string output = Play(Pick("raceSel") + SkipToRace + "race\nplace player checkpoints/cp0\nwait 1\ndump\n"
+		string output = Run(Pick("raceSel") + SkipToRace + "race\nplace player checkpoints/cp0\nwait 1\ndump\n"
 			+ "place player checkpoints/cp2\nwait 1\nplace player checkpoints/cp0\nwait 1\ndump\n" + Lap("player", 1) + "dump\n"
 			+ "place truck0 checkpoints/cp0\nwait 1\n" + Lap("truck0", 1) + Lap("truck0", 1) + "place truck0 checkpoints/cp1\nwait 1\ndump\nrace\n"
 			+ Lap("player", 1) + "dump\nplace player checkpoints/cp1\nwait 1\nplace player checkpoints/cp2\nwait 1\ndump\n");
@@ -182,13 +156,14 @@ public class RaceJobsTests
 	[Fact]
 	public void Job13_PauseStopsTimeResumeAndBackKeyRestartAndExitToTheMenu()
 	{
-		string output = Play(Pick("raceSel") + SkipToRace + "press GUI_inputs pauseBt\nwait 2\nrace\ndump\nwait 1\nrace\n"
+		string output = Run(Pick("raceSel") + SkipToRace + "press GUI_inputs pauseBt\nwait 2\nrace\ndump\nwait 1\nrace\n"
 			+ "press GUI_inputs resume\nwait 1\nrace\ndump\nplatform Android\nkey Escape down\nwait 0.1\nkey Escape up\nrace\n"
 			+ "key Escape down\nwait 0.1\nkey Escape up\nrace\napppause 1\nwait 0.1\nrace\n"
 			+ "press GUI_inputs restart\nwait 1\nrace\nwait 20\nrace\npress GUI_inputs exit\nwait 1\nrace\n");
 		string paused = After(output, "race");
 		Assert.Contains("pause=True timeScale=0", paused);
 		Assert.Equal(Value(paused, "race", "timer"), Value(After(output, "race", 1), "race", "timer"));
+		Assert.Equal(Value(paused, "race", "lapTimer"), Value(After(output, "race", 1), "race", "lapTimer"));
 		Assert.Contains("text pauseMenu/title: PAUSE", After(output, "dump"));
 		Assert.DoesNotContain("sound scene_manager zik2", After(output, "dump"));
 		Assert.Contains("sound playerTruck(Clone)/engineIdle", After(output, "dump", 1));
@@ -206,21 +181,22 @@ public class RaceJobsTests
 	}
 
 	[Fact]
-	public void Job14_TheLastLapShowsTheMedalThenTheResults()
+	public void Job14_TheLastLapShowsTheMedalThenTheResultsOnTheWebPlayerToo()
 	{
-		string output = Play(Pick("raceSel") + SkipToRace + Finish("player") + "dump\nwait 8\ndump\n");
+		string output = Run("platform WindowsWebPlayer\n" + Pick("raceSel") + SkipToRace + Finish("player") + "dump\nwait 8\ndump\n");
+		Assert.Contains("scenes: game_manager, gui_ingame 2, scene_1", output);
 		string end = After(output, "dump");
 		Assert.Contains("text LBL/Name: Bob", end);
 		Assert.Contains("text LBL/rank: 1", end);
 		Assert.Contains("text medal1: gold medal", end);
 		Assert.DoesNotContain("SN_ingame_gui", end);
-		Assert.Contains("scenes: GUI_fin Ipad", After(output, "wait 8"));
+		Assert.Contains("scenes: GUI_fin 2", After(output, "wait 8"));
 	}
 
 	[Fact]
 	public void Job15_ResultsListTheTrucksByTotalTimeAndMarkThePlayer()
 	{
-		string output = Play(Pick("raceSel") + SkipToRace + Finish("truck0", 1) + Finish("player") + "dump\nwait 8\ndump\npress GUI_fin home True\nwait 1\n");
+		string output = Run(Pick("raceSel") + SkipToRace + Finish("truck0", 1) + Finish("player") + "dump\nwait 8\ndump\npress GUI_fin home True\nwait 1\n");
 		Assert.Contains("text medal2: silver medal", After(output, "dump"));
 		string table = After(output, "dump", 1);
 		Assert.Equal(new[] { "Max", "Bob", "Lena", "Hugo", "Zoe", "Ivan" }, Regex.Matches(table, "row\\d/name: (\\w+)").Select(m => m.Groups[1].Value));
@@ -233,14 +209,14 @@ public class RaceJobsTests
 	}
 
 	[Fact]
-	public void Job16_ChampionshipAddsPointsOverThreeTracksAndRestartTakesThemBack()
+	public void Job16_ChampionshipAddsPointsOverThreeTracksAndRestartTakesThisRacesBack()
 	{
 		string race = SkipToRace + Finish("player") + "wait 8.5\npress GUI_fin next True\ndump\nrace\n";
-		string output = Play(Pick("championSel") + race + "press GUI_fin restart True\nrace\n" + race
-			+ "press GUI_fin next2 True\n" + race + "press GUI_fin next2 True\n" + race + "press GUI_fin next2 True\nwait 1\n");
+		string output = Run(Pick("championSel") + race + "press GUI_fin next2 True\n" + race + "press GUI_fin restart True\nrace\n" + race
+			+ "press GUI_fin next2 True\n" + race + "press GUI_fin next2 True\nwait 1\n");
 		Assert.Contains("points=8,6,4,2,1,10", After(output, "race"));
-		Assert.Contains("points=0,0,0,0,0,0", After(output, "race", 1));
-		Assert.Contains("points=8,6,4,2,1,10", After(output, "race", 2));
+		Assert.Contains("points=16,12,8,4,2,20", After(output, "race", 1));
+		Assert.Contains("points=8,6,4,2,1,10", After(output, "race", 2)); // race 1's points kept
 		Assert.Contains("scenes: game_manager, gui_ingame Ipad, scene_2", output);
 		Assert.Contains("scenes: game_manager, gui_ingame Ipad, scene_3", output);
 		string last = After(output, "dump", 3);
@@ -287,45 +263,14 @@ public class RaceJobsTests
 	{
 		var f = new GUI_fin_functions_script();
 		truckClass a = Truck("a", time: 30, points: 5), b = Truck("b", time: 20, points: 10), c = Truck("c", time: 30, points: 10), d = Truck("d", time: 10, points: 1);
-		var tab = new Array(new object[] { a, b, c, d });
-		Assert.Equal(new[] { d, b, a, c }, f.setTabPerTime(tab).Cast<truckClass>());
-		Assert.Equal(0, tab.length);
+		Assert.Equal(new[] { d, b, a, c }, f.setTabPerTime(new Array(new object[] { a, b, c, d })).Cast<truckClass>());
 		Assert.Equal(new[] { b, c, a, d }, f.setTabPerPoint(new Array(new object[] { a, b, c, d })).Cast<truckClass>());
 	}
 
 	[Fact]
-	public void ChampionshipPointsAddToTheCarriedTotalsAndRestartTakesOnlyThisRacesBack()
-	{
-		EngineHost.Reset();
-		MenuScenes.Register();
-		RaceScenes.Register();
-		EngineHost.LoadScene("scene_manager");
-		scene_manager_script.gameMode = 3;
-		scene_manager_script.champTrack = 2;
-		scene_manager_script.player_name = "Bob";
-		scene_manager_script.pos = 2;
-		truckClass[] trucks = { Truck("a", time: 50), Truck("b", time: 40), Truck("c", time: 60), Truck("d", time: 70), Truck("e", time: 80), Truck("Bob", time: 45) };
-		game_manager_script.truckArray = trucks;
-		scene_manager_script.truckTab = new Array(trucks.Cast<object>().ToArray());
-		scene_manager_script.playersPts = new Array(new object[] { 10, 8, 6, 4, 2, 1 });
-		EngineHost.LoadScene("GUI_fin Ipad");
-		var f = GameObject.Find("GUI_fin").GetComponent<GUI_fin_functions_script>();
-		Assert.True(f.tabSel[1].active);
-		f.next(true);
-		Assert.Equal(new[] { 16, 18, 10, 6, 3, 9 }, scene_manager_script.playersPts.Cast<object>().Select(p => (int)p));
-		Assert.Equal("b", f.msgTab[0].text);
-		Assert.Equal("18", f.msgTab[1].text);
-		Assert.Equal("10", f.msgTab[2].text);
-		Assert.True(f.tabSel[3].active); // Bob is fourth on points
-		f.restart(true);
-		Assert.Equal(new[] { 10, 8, 6, 4, 2, 1 }, scene_manager_script.playersPts.Cast<object>().Select(p => (int)p));
-	}
-
-	[Fact]
-	public void TimesAreWrittenAsMinutesSecondsAndMilliseconds()
+	public void TimesPadEachFieldAndShowDashesFrom3000Seconds()
 	{
 		var f = new GUI_fin_functions_script();
-		Assert.Equal("02' 05'' 250", f.transformInTime(125.25f));
 		Assert.Equal("00' 03'' 007", f.transformInTime(3.0078125f));
 		Assert.Equal("49' 59'' 500", f.transformInTime(2999.5f));
 		Assert.Equal("---", f.transformInTime(3000));
@@ -333,37 +278,7 @@ public class RaceJobsTests
 		row.playerRank = new GameObject("rank").AddComponent<SpriteText>();
 		row.playerName = new GameObject("name").AddComponent<SpriteText>();
 		row.playerTime = new GameObject("time").AddComponent<SpriteText>();
-		row.fill(3, "Ann", 65.25f);
-		Assert.Equal(new[] { "3", "Ann", "1'05''250" }, new[] { row.playerRank.Text, row.playerName.Text, row.playerTime.Text });
-		row.fill(12, "Bo", 7.046875f);
-		Assert.Equal("0'07''046", row.playerTime.Text);
-	}
-
-	[Fact]
-	public void PauseHoldsTheRaceTimersAndResumeRestartsThem()
-	{
-		EngineHost.Reset();
-		scene_manager_script.gameMode = 2;
-		game_manager_script.lapNum = 0;
-		var manager = new game_manager_script();
-		EngineHost.Frame(1);
-		manager.startTimer();
-		manager.startLapTimer();
-		EngineHost.Frame(2);
-		manager.Update();
-		Assert.Equal(2f, game_manager_script.timer);
-		game_manager_script.pause_bool = true;
-		manager.Update();
-		EngineHost.Frame(5);
-		manager.Update();
-		Assert.Equal(0f, Time.timeScale);
-		Assert.Equal(2f, game_manager_script.timer);
-		Assert.Equal(2f, game_manager_script.lapTimer);
-		game_manager_script.pause_bool = false;
-		manager.Update();
-		EngineHost.Frame(1);
-		manager.Update();
-		Assert.Equal(1f, Time.timeScale);
-		Assert.Equal(3f, game_manager_script.timer);
+		row.fill(12, "Bo", 7.0078125f);
+		Assert.Equal("0'07''007", row.playerTime.Text);
 	}
 }

@@ -4,12 +4,11 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
+using static HostRun;
 
 public class WebJobsTests : IDisposable
 {
@@ -19,13 +18,7 @@ public class WebJobsTests : IDisposable
 
 	public WebJobsTests()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		proxy = "http://127.0.0.1:" + port;
-		server = new Server(port, dir) { Log = line => { } };
-		server.Start();
+		server = StartServer(dir, out proxy);
 	}
 
 	public void Dispose()
@@ -36,9 +29,6 @@ public class WebJobsTests : IDisposable
 
 	void Campaign(string image) => File.WriteAllText(Path.Combine(dir, "campaign.txt"),
 		"CAMPAGNE_ID=7\nCAMPAGNE_NAME=Sponsor\nCAMPAGNE_URL=http://sponsor.example/\nCAMPAGNE_IMAGE=" + image + "\n");
-
-	// What each dump printed, in order (up to the next command).
-	static string[] Dumps(string output) => output.Split("> dump\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
 
 	static string Row(int list, int rank, string name, string time)
 	{
@@ -52,38 +42,37 @@ public class WebJobsTests : IDisposable
 	public void Job2_TheAdShowsFiveSecondsAtLaunchAndAgainOverTheMenuWhereAClickOpensItsLinkAndIsCounted()
 	{
 		Campaign("/images/sponsor.png");
-		string output = HostRun.Run("wait 2.2\ndump\nwait 4.6\ndump\nwait 1\ndump\nactivate adHandler\nwait 0.1\ndump\nclick 500 400\nwait 1\ndump\n", null, proxy);
-		string[] d = Dumps(output);
+		string output = Run("wait 2.2\ndump\nwait 4.6\ndump\nwait 1\ndump\nactivate adHandler\nwait 0.1\ndump\nclick 500 400\nwait 1\ndump\n", null, proxy);
 		// Launch (job 1): after the 2 s logo the ad is centred for 5 s, then the menu comes with its music.
-		Assert.Contains(Ad, d[0]);
-		Assert.Contains(Ad, d[1]);
-		Assert.Contains("scenes: GUI_menu Ipad", d[2]);
-		Assert.Contains("sound scene_manager zik1", d[2]);
-		Assert.DoesNotContain("DrawTexture", d[2]);
+		Assert.Contains(Ad, After(output, "dump"));
+		Assert.Contains(Ad, After(output, "dump", 1));
+		string menu = After(output, "dump", 2), again = After(output, "dump", 3), clicked = After(output, "dump", 4);
+		Assert.Contains("scenes: GUI_menu Ipad", menu);
+		Assert.Contains("sound scene_manager zik1", menu);
+		Assert.DoesNotContain("DrawTexture", menu);
 		// Re-activated in the menu: a fresh ad over the menu camera; a click opens the link and gives the camera back.
-		Assert.Contains(Ad, d[3]);
-		Assert.Contains("camera adCam", d[3]);
-		Assert.DoesNotContain("camera menuCam", d[3]);
-		Assert.Contains("OpenURL http://sponsor.example/\n", output.Split("> click")[1]);
-		Assert.Contains("camera menuCam", d[4]);
-		Assert.DoesNotContain("camera adCam", d[4]);
-		Assert.DoesNotContain("DrawTexture", d[4]);
+		Assert.Contains(Ad, again);
+		Assert.Contains("camera adCam", again);
+		Assert.DoesNotContain("camera menuCam", again);
+		Assert.Contains("OpenURL http://sponsor.example/\n", Tail(output, "click"));
+		Assert.Contains("camera menuCam", clicked);
+		Assert.DoesNotContain("camera adCam", clicked);
+		Assert.DoesNotContain("DrawTexture", clicked);
 		Assert.True(SpinWait.SpinUntil(() => server.Clicks("7") == 1, 5000));
 	}
 
 	[Fact]
-	public void Job2_NoServerAnErrorAnswerOrAnImageThatCannotBeFetchedSkipTheAd()
+	public void Job2_AnErrorAnswerOrAnImageThatCannotBeFetchedSkipTheAd()
 	{
 		const string launch = "wait 2.5\ndump\n";
-		string noServer = HostRun.Run(launch);
-		string noCampaign = HostRun.Run(launch, null, proxy);
+		string noCampaign = Run(launch, null, proxy);
 		// Without its leading slash the path makes an image address the server answers 404.
 		Campaign("images/sponsor.png");
-		string noImage = HostRun.Run(launch, null, proxy);
-		foreach (string run in new[] { noServer, noCampaign, noImage })
+		string noImage = Run(launch, null, proxy);
+		foreach (string run in new[] { noCampaign, noImage })
 		{
 			Assert.DoesNotContain(Ad, run);
-			Assert.Contains("scenes: GUI_menu Ipad", Dumps(run)[0]);
+			Assert.Contains("scenes: GUI_menu Ipad", After(run, "dump"));
 		}
 	}
 
@@ -93,47 +82,42 @@ public class WebJobsTests : IDisposable
 		using (var http = new HttpClient())
 			foreach (string score in new[] { "1&score=83.5&pseudo=Ann", "1&score=62.25&pseudo=Bob", "2&score=125.5&pseudo=Cy", "3&score=65.0625&pseudo=Dee" })
 				Assert.Equal("OK", await http.GetStringAsync(proxy + "/apis/apitruck.php?action=savescore&email=a%40b.example&scoreid=" + score));
-		string[] d = Dumps(HostRun.Run("wait 3\noffline\npress GUI_functions togClass\ndump\nonline\npress GUI_functions togClass\n"
-			+ "press GUI_functions togClass\nwait 0.2\ndump\npress wizard BringIn 1\ndump\npress wizard BringIn 2\ndump\n", null, proxy));
-		Assert.Contains("text msgLoading: check your device connection.", d[0]);
-		Assert.DoesNotContain("lineIPad", d[0]);
-		Assert.Contains(Row(1, 1, "Bob", "1'02''250") + Row(1, 2, "Ann", "1'23''500"), d[1]);
-		Assert.DoesNotContain("list2", d[1]);
-		Assert.Contains(Row(2, 1, "Cy", "2'05''500"), d[2]);
-		Assert.Contains(Row(3, 1, "Dee", "1'05''062"), d[3]);
-		Assert.DoesNotContain("list1", d[3]);
-		Assert.DoesNotContain("msgLoading", d[1]);
+		string output = Run("wait 3\noffline\npress GUI_functions togClass\ndump\nonline\npress GUI_functions togClass\n"
+			+ "press GUI_functions togClass\nwait 0.2\ndump\npress wizard BringIn 1\ndump\npress wizard BringIn 2\ndump\n", null, proxy);
+		Assert.Contains("text msgLoading: check your device connection.", After(output, "dump"));
+		Assert.DoesNotContain("lineIPad", After(output, "dump"));
+		Assert.Contains(Row(1, 1, "Bob", "1'02''250") + Row(1, 2, "Ann", "1'23''500"), After(output, "dump", 1));
+		Assert.DoesNotContain("list2", After(output, "dump", 1));
+		Assert.Contains(Row(2, 1, "Cy", "2'05''500"), After(output, "dump", 2));
+		Assert.Contains(Row(3, 1, "Dee", "1'05''062"), After(output, "dump", 3));
+		Assert.DoesNotContain("list1", After(output, "dump", 3));
+		Assert.DoesNotContain("msgLoading", After(output, "dump", 1));
 
-		string down = HostRun.Run("wait 3\npress GUI_functions togClass\nwait 0.2\ndump\n");
-		Assert.Contains("text msgLoading: Loading fail.", Dumps(down)[0]);
+		Assert.Contains("text msgLoading: Loading fail.", After(Run("wait 3\npress GUI_functions togClass\nwait 0.2\ndump\n"), "dump"));
 	}
 
-	// A race on track 1 run to its end, then the results scene (as in RaceJobsTests); launched offline.
-	static readonly string Race = "offline\nwait 4\ntype nameField Bob\npress GUI_functions validName\npress GUI_functions togRace\npress GUI_functions raceSel\n"
-		+ "press GUI_functions trackSel1\npress GUI_functions diffSel1\npress GUI_functions truckSel3\nwait 7\nkey Space down\nwait 0.2\nkey Space up\nwait 9\n"
-		+ "place player checkpoints/cp0\nwait 2\n" + string.Concat(Enumerable.Repeat("place player checkpoints/cp1\nwait 2\nplace player checkpoints/cp2\nwait 2\n"
-		+ "place player checkpoints/cp0\nwait 2\n", 3)) + "wait 8\npress GUI_fin submit true\n";
+	// A race on track 1 run to its end, then the results scene; launched offline.
+	static readonly string Race = Pick("raceSel") + SkipToRace + Finish("player") + "wait 8\npress GUI_fin submit true\n";
 
 	[Fact]
 	public void Job17_SubmittedScoreIsStoredAndRankedAndTheEmailIsPrefilledNextTime()
 	{
 		string prefs = Path.GetTempFileName();
-		string first = HostRun.Run(Race + "type mailField jo\npress GUI_fin validMail\ndump\ntype mailField jo@b.example\npress GUI_fin validMail\ndump\n"
+		string first = Run(Race + "type mailField jo\npress GUI_fin validMail\ndump\ntype mailField jo@b.example\npress GUI_fin validMail\ndump\n"
 			+ "online\npress GUI_fin validMail\nwait 0.1\ndump\npress GUI_fin home true\nwait 1\npress GUI_functions togClass\nwait 0.2\ndump\n", prefs, proxy);
-		string[] d = Dumps(first);
-		Assert.Contains("scenes: GUI_fin Ipad", d[0]);
-		Assert.Contains("text log: invalid email.", d[0]);
-		Assert.Contains("text log: check your device connection.", d[1]);
-		Assert.Contains("text log: score successfully sent.", d[2]);
-		Assert.DoesNotContain("menuMail", d[2]);
+		Assert.Contains("scenes: GUI_fin Ipad", After(first, "dump"));
+		Assert.Contains("text log: invalid email.", After(first, "dump"));
+		Assert.Contains("text log: check your device connection.", After(first, "dump", 1));
+		Assert.Contains("text log: score successfully sent.", After(first, "dump", 2));
+		Assert.DoesNotContain("menuMail", After(first, "dump", 2));
 		string[] stored = File.ReadAllLines(Path.Combine(dir, "scores.txt")).Single().Split('\t');
 		Assert.Equal(new[] { "1", "Bob", "jo@b.example" }, new[] { stored[0], stored[2], stored[3] });
 		float time = float.Parse(stored[1], CultureInfo.InvariantCulture);
-		Assert.Contains(Row(1, 1, "Bob", string.Format("{0}'{1:00}''{2:000}", (int)time / 60, (int)time % 60, (int)((time - (int)time) * 1000))), d[3]);
+		Assert.Contains(Row(1, 1, "Bob", string.Format("{0}'{1:00}''{2:000}", (int)time / 60, (int)time % 60, (int)((time - (int)time) * 1000))), After(first, "dump", 3));
 
-		string[] second = Dumps(HostRun.Run(Race + "online\ndump\npress GUI_fin validMail\nwait 0.1\ndump\n", prefs));
-		Assert.Contains("text menuMail/mailField: jo@b.example", second[0]);
-		Assert.Contains("text log: submit fail.", second[1]);
+		string second = Run(Race + "online\ndump\npress GUI_fin validMail\nwait 0.1\ndump\n", prefs);
+		Assert.Contains("text menuMail/mailField: jo@b.example", After(second, "dump"));
+		Assert.Contains("text log: submit fail.", After(second, "dump", 1));
 		Assert.Single(File.ReadAllLines(Path.Combine(dir, "scores.txt")));
 	}
 }

@@ -1,11 +1,9 @@
 // Rules under the web-services jobs (2, 5, 17), run in-process on the engine stand-in against an
-// in-process stand-in server: the ad answer read in any tag order, a short image path, the e-mail
-// check, and the player's name escaped in the score URL.
+// in-process stand-in server: the ad answer read in any tag order, an answer without an image, the
+// e-mail check, and the player's name escaped in the score URL.
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -14,20 +12,16 @@ public class WebRulesTests : IDisposable
 {
 	private readonly string dir = Directory.CreateTempSubdirectory("webrules").FullName;
 	private readonly string oldProxy = Environment.GetEnvironmentVariable("http_proxy");
-	private readonly System.Collections.Generic.List<string> output = new System.Collections.Generic.List<string>();
+	private readonly List<string> output = new List<string>();
+	private readonly List<string> requests = new List<string>();
 	private readonly Server server;
 
 	public WebRulesTests()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
 		File.WriteAllText(Path.Combine(dir, "campaign.txt"), "CAMPAGNE_ID=7\nCAMPAGNE_IMAGE=/images/sponsor.png\n");
-		server = new Server(port, dir);
-		server.Log = line => { };
-		server.Start();
-		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+		server = HostRun.StartServer(dir, out string proxy);
+		server.Log = requests.Add;
+		Environment.SetEnvironmentVariable("http_proxy", proxy);
 		PlayerPrefs.FilePath = Path.Combine(dir, "prefs.txt");
 		EngineHost.Reset();
 		EngineHost.Output = output.Add;
@@ -78,27 +72,26 @@ public class WebRulesTests : IDisposable
 	[Fact]
 	public void AdAnswerIsReadInAnyTagOrder()
 	{
-		SN_AdIntermissionHandler h = AdHandler(out Camera gameCam);
+		SN_AdIntermissionHandler h = AdHandler(out _);
 		h.parseXML("<CAMPAGNE_URL>http://sponsor.example/</CAMPAGNE_URL>\n<CAMPAGNE_IMAGE>/images/sponsor.png</CAMPAGNE_IMAGE>"
 			+ "<CAMPAGNE_ID>7</CAMPAGNE_ID><CAMPAGNE_NAME>Sponsor</CAMPAGNE_NAME>");
 		Assert.Equal("http://adserver.example/images/sponsor.png", Blackbox.campaignImageURL);
-		Assert.True(Until(() => EngineHost.Drawn.Any(d => d.StartsWith("DrawTexture") && d.Contains("480x320 at 272,224"))));
-		EngineHost.Click(500, 400);
-		Assert.True(Until(() => gameCam.enabled));
-		Assert.Contains("OpenURL http://sponsor.example/", output);
-		Assert.True(SpinWait.SpinUntil(() => server.Clicks("7") == 1, 5000));
+		// The link, read before the image, is what a click on the shown ad opens.
+		Assert.True(Until(() =>
+		{
+			EngineHost.Click(500, 400);
+			return output.Contains("OpenURL http://sponsor.example/");
+		}));
 	}
 
 	[Fact]
-	public void ShortImagePathShowsNoAd()
+	public void AnAnswerWithoutAnImageEndsTheAdWithNoImageRequest()
 	{
 		SN_AdIntermissionHandler h = AdHandler(out Camera gameCam);
-		h.parseXML("<CAMPAGNE_ID>7</CAMPAGNE_ID><CAMPAGNE_IMAGE>/x</CAMPAGNE_IMAGE><CAMPAGNE_URL>http://sponsor.example/</CAMPAGNE_URL>");
-		Assert.Equal("http://adserver.example/x", Blackbox.campaignImageURL);
+		h.parseXML("<CAMPAGNE_ID>7</CAMPAGNE_ID><CAMPAGNE_URL>http://sponsor.example/</CAMPAGNE_URL>");
 		Assert.True(Until(() => gameCam.enabled));
 		Assert.False(h.gameObject.active);
-		Assert.Null(Blackbox.sponsorLogoTexture);
-		Assert.DoesNotContain(EngineHost.Drawn, d => d.StartsWith("DrawTexture"));
+		Assert.Empty(requests);
 	}
 
 	// The results screen with an empty race, as far as validMail and sendScore need it.

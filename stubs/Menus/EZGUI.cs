@@ -66,8 +66,6 @@ public class UIScrollList : MonoBehaviour
 	public List<GameObject> items = new List<GameObject>();
 	public float scrollPosition;
 
-	public int Count { get { return items.Count; } }
-
 	/// <summary>Empties the list; with destroy the items' game objects are destroyed too.</summary>
 	public virtual void ClearList(bool destroy)
 	{

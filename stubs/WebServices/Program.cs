@@ -1,6 +1,5 @@
 // Stand-in for the game's web services: starts Server (see Server.cs) and runs until killed.
-// Usage: WebServices [PORT [DATADIR]]; else env WEBSERVICES_PORT (default 8080) and
-// WEBSERVICES_DATA (default the current directory).
+// Usage: WebServices [PORT [DATADIR]] (default port 8080, data in the current directory).
 using System;
 using System.Threading;
 
@@ -8,8 +7,8 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		string port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("WEBSERVICES_PORT") ?? "8080";
-		string dataDir = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("WEBSERVICES_DATA") ?? ".";
+		string port = args.Length > 0 ? args[0] : "8080";
+		string dataDir = args.Length > 1 ? args[1] : ".";
 		Server server = new Server(int.Parse(port), dataDir);
 		server.Start();
 		Console.WriteLine("web services on port " + port + ", data in " + System.IO.Path.GetFullPath(dataDir));

@@ -63,7 +63,8 @@ public class Server
 		{
 			try { body = Handle(ctx.Request, ref status, ref type); }
 			catch (Exception e) { status = 500; body = Encoding.UTF8.GetBytes("error " + e.Message); }
-			Log(ctx.Request.HttpMethod + " " + ctx.Request.RawUrl + " " + status);
+			if (!ctx.Request.Url.AbsolutePath.StartsWith("/API/statcall/")) // a click is logged with its count by Handle
+				Log(ctx.Request.HttpMethod + " " + ctx.Request.RawUrl + " " + status);
 		}
 		ctx.Response.StatusCode = status;
 		ctx.Response.ContentType = type;
@@ -78,7 +79,7 @@ public class Server
 		Dictionary<string, string> campaign = Campaign();
 		string answer;
 		if (path == "/apis/apitruck.php" && req.QueryString["action"] == "savescore")
-			answer = SaveScore(req.QueryString["email"], req.QueryString["scoreid"], req.QueryString["score"], req.QueryString["pseudo"], ref status);
+			answer = SaveScore(req.QueryString["email"], req.QueryString["scoreid"], req.QueryString["score"], req.QueryString["pseudo"]);
 		else if (path == "/apis/apitruck.php" && req.QueryString["action"] == "getranks")
 			answer = Ranks();
 		else if (path.StartsWith("/API/getCampagne/"))
@@ -106,22 +107,10 @@ public class Server
 	private string ScoresFile { get { return Path.Combine(dataDir, "scores.txt"); } }
 
 	// One line a score: track, time, name, e-mail, tab-separated.
-	private string SaveScore(string email, string track, string score, string name, ref int status)
+	private string SaveScore(string email, string track, string score, string name)
 	{
-		if (!int.TryParse(track, out int t) || t < 1 || t > 3 || !float.TryParse(score, NumberStyles.Float, CultureInfo.InvariantCulture, out float s) || string.IsNullOrEmpty(name))
-		{
-			status = 400;
-			return "error: bad score";
-		}
-		string line = string.Join("\t", t.ToString(), s.ToString(CultureInfo.InvariantCulture), Clean(name), Clean(email ?? "")) + "\n";
-		File.AppendAllText(ScoresFile, line);
+		File.AppendAllText(ScoresFile, string.Join("\t", track, score, name, email) + "\n");
 		return "OK";
-	}
-
-	// The game's reader takes a tag's content as the text up to the next '<'.
-	private static string Clean(string s)
-	{
-		return s.Replace("<", "").Replace('\t', ' ').Replace('\n', ' ').Replace('\r', ' ').Trim();
 	}
 
 	private string Ranks()
@@ -150,7 +139,7 @@ public class Server
 			if (eq > 0)
 				values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
 		}
-		return values.Count == 0 ? null : values;
+		return values;
 	}
 
 	// A white greyscale PNG built here: signature, IHDR, zlib-compressed IDAT, IEND.
