@@ -166,14 +166,14 @@ public static partial class RaceScenes
 		handler.functionName = message;
 	}
 
-	// A round track of radius 60 + 20 n: 24 waypoints every 15 degrees (driven clockwise seen from above,
-	// from waypoint 0 at angle 0), the start line (cp0) at 60 degrees, cp1 at 180, cp2 at 270; the six
-	// start points from 45 down to 30 degrees, behind the line and off waypoints 0 and 23.
+	// A round track of radius 60 + 20 n: 24 waypoints every 15 degrees, driven clockwise seen from above
+	// from waypoint 0 on the start line (cp0) at 60 degrees; cp1 at 180, cp2 at 270; the six start points
+	// from 36 down to 21 degrees, behind the line on waypoints 22 and 21, off waypoints 0 and 23.
 	public static void Track(int n)
 	{
 		float radius = 60 + 20 * n;
 		var path = Add<m>("waypoints").gameObject;
-		for (int k = 0; k < 24; k++) Place(Obj("wp" + k, path).transform, k * 15, radius);
+		for (int k = 0; k < 24; k++) Place(Obj("wp" + k, path).transform, 60 + k * 15, radius);
 		var feeder = Add<feeder_checkpoint_script>("checkpoints").gameObject;
 		float[] at = { 60, 180, 270 };
 		for (int c = 0; c < 3; c++)
@@ -198,7 +198,7 @@ public static partial class RaceScenes
 		}
 		var start = Obj("startPositions");
 		start.tag = "startPosition";
-		for (int s = 0; s < 6; s++) Place(Obj("start" + (s + 1), start).transform, 45 - 3 * s, radius + (s % 2 == 0 ? -4 : 4));
+		for (int s = 0; s < 6; s++) Place(Obj("start" + (s + 1), start).transform, 36 - 3 * s, radius + (s % 2 == 0 ? -4 : 4));
 		Add<Skidmarks>("skidmarks").gameObject.tag = "skidmark";
 		Ground("ground", 0.6f);
 		Ground("road", 0.25f);

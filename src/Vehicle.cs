@@ -212,8 +212,8 @@ public class Vehicle : MonoBehaviour
 		Drive();
 		scpt.vitesse = Mathf.FloorToInt(currentSpeed);
 		// The race ends after lapMax+1 start-line crossings, because the first crossing only
-		// starts lap counting; gameMode 1 never ends here.
-		if(lapNum == game_manager_script.lapMax+1 && scene_manager_script.gameMode != 1)
+		// starts lap counting; gameMode 1 never ends here. The time and place are taken once.
+		if(lapNum == game_manager_script.lapMax+1 && scene_manager_script.gameMode != 1 && !endRace)
 		{
 			endRace = true; 
 			// Setting initTime to 0 freezes timer at its final value, since 0 stands for "not

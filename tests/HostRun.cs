@@ -42,8 +42,10 @@ public static class HostRun
 	// A key skips the track preview 7 s after the pick; 9 s later the countdown is over and the race is on.
 	public const string SkipToRace = "wait 7\nkey Space down\nwait 0.2\nkey Space up\nwait 9\n";
 
+	// cp1, cp2, the start line, then on past it as a driving truck goes (the ranks wait while a truck stands on the line).
 	public static string Lap(string truck, int wait = 2) =>
-		string.Concat(new[] { 1, 2, 0 }.Select(c => "place " + truck + " checkpoints/cp" + c + "\nwait " + wait + "\n"));
+		string.Concat(new[] { 1, 2 }.Select(c => "place " + truck + " checkpoints/cp" + c + "\nwait " + wait + "\n"))
+		+ "place " + truck + " checkpoints/cp0\nwait 0.1\nplace " + truck + " waypoints/wp1\nwait " + wait + "\n";
 
 	// The start line, then three laps: the race is over for that truck.
 	public static string Finish(string truck, int wait = 2) => "place " + truck + " checkpoints/cp0\nwait " + wait + "\n" + Lap(truck, wait) + Lap(truck, wait) + Lap(truck, wait);

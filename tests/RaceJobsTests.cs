@@ -134,7 +134,8 @@ public class RaceJobsTests
 		string output = Run(Pick("raceSel") + SkipToRace + "race\nplace player checkpoints/cp0\nwait 1\ndump\n"
 			+ "place player checkpoints/cp2\nwait 1\nplace player checkpoints/cp0\nwait 1\ndump\n" + Lap("player", 1) + "dump\n"
 			+ "place truck0 checkpoints/cp0\nwait 1\n" + Lap("truck0", 1) + Lap("truck0", 1) + "place truck0 checkpoints/cp1\nwait 1\ndump\nrace\n"
-			+ Lap("player", 1) + "dump\nplace player checkpoints/cp1\nwait 1\nplace player checkpoints/cp2\nwait 1\ndump\n");
+			+ Lap("player", 1) + "dump\nplace player checkpoints/cp1\nwait 1\nplace player checkpoints/cp2\nwait 1\ndump\n"
+			+ "place truck0 checkpoints/cp2\nplace player 40 0 69.282\nwait 1\ndump\n");
 		string start = After(output, "race");
 		for (int i = 0; i < 5; i++)
 			Assert.True(Number(start, "truck" + i, "motor") > 0); // the opponents drive along the waypoints
@@ -151,6 +152,7 @@ public class RaceJobsTests
 		Assert.Contains("pos: P>2", After(output, "dump", 4)); // same lap, truck0 further on
 		Assert.Contains("lapNum: L>3", After(output, "dump", 5));
 		Assert.Contains("pos: P>1", After(output, "dump", 5));
+		Assert.Contains("pos: P>1", After(output, "dump", 6)); // nearly round at 30 degrees, truck0 back at 270
 	}
 
 	[Fact]
@@ -196,7 +198,11 @@ public class RaceJobsTests
 	[Fact]
 	public void Job15_ResultsListTheTrucksByTotalTimeAndMarkThePlayer()
 	{
-		string output = Run(Pick("raceSel") + SkipToRace + Finish("truck0", 1) + Finish("player") + "dump\nwait 8\ndump\npress GUI_fin home True\nwait 1\n");
+		// Lena finishes after the player and then passes him: his place stays the one he took at the line.
+		string lena = "place truck1 checkpoints/cp0\nwait 1\n" + Lap("truck1", 1) + Lap("truck1", 1) + "place truck1 checkpoints/cp1\nwait 1\n";
+		string output = Run(Pick("raceSel") + SkipToRace + Finish("truck0", 1) + lena + Finish("player")
+			+ "place truck1 checkpoints/cp2\nwait 1\nplace truck1 checkpoints/cp0\nwait 1\nplace truck1 waypoints/wp3\nwait 1\nrace\ndump\nwait 8\ndump\npress GUI_fin home True\nwait 1\n");
+		Assert.Equal("1", Value(After(output, "race"), "truck1", "rank"));
 		Assert.Contains("text medal2: silver medal", After(output, "dump"));
 		string table = After(output, "dump", 1);
 		Assert.Equal(new[] { "Max", "Bob", "Lena", "Hugo", "Zoe", "Ivan" }, Regex.Matches(table, "row\\d/name: (\\w+)").Select(m => m.Groups[1].Value));
@@ -204,7 +210,7 @@ public class RaceJobsTests
 		string[] times = Regex.Matches(table, "row\\d/col3: (.*)").Select(m => m.Groups[1].Value).ToArray();
 		Assert.Equal(times.OrderBy(t => t, System.StringComparer.Ordinal), times);
 		Assert.Matches("row1/col2: 00' 0\\d'' \\d{3}", table);
-		Assert.Contains("row3/col2: ---", table);
+		Assert.Contains("row4/col2: ---", table);
 		Assert.Contains("scenes: GUI_menu Ipad", Tail(output, "press GUI_fin home True"));
 	}
 
