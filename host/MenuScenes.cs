@@ -71,7 +71,7 @@ public static class MenuScenes
 		g.raceTab1 = Add<UIPanelTab>("raceTab1", g.trackSelection);
 		g.raceTab2 = Add<UIPanelTab>("raceTab2", g.trackSelection);
 		g.raceTab3 = Add<UIPanelTab>("raceTab3", g.trackSelection);
-		g.diffSelection = Text("diffSelection", race, "Hard | Medium | Easy").gameObject;
+		g.diffSelection = Text("diffSelection", race, "Easy | Medium | Hard").gameObject;
 		g.truckPage = Text("truckPage", race, "Choose a truck").gameObject;
 		g.truckTab1 = Add<UIPanelTab>("truckTab1", g.truckPage);
 		g.truckTab2 = Add<UIPanelTab>("truckTab2", g.truckPage);

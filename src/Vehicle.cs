@@ -34,8 +34,8 @@ public class Vehicle : MonoBehaviour
 
 	public Transform centerOfMassObj;
 	/// <summary>
-	/// Static, so anim reads steer and throttle from here; with several Vehicle instances the last
-	/// one to write wins.
+	/// Static, so anim reads steer and throttle from here; they hold the player's truck's input, and
+	/// vehicleia swaps its own in only while it drives.
 	/// </summary>
 	public static float throttle = 0.0f;
 	public static float steer = 0.0f;

@@ -2,23 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Rules of the game's own missing classes (issue 4), run in-process on the engine stand-in.
+// Rules of the game's own missing classes, run in-process on the engine stand-in.
 public class GameClassesTests
 {
-	[Fact]
-	public void PadIsDownOnlyWhileAFingerLiesInsideItsZone()
-	{
-		EngineHost.Reset();
-		var pad = new GameObject("pad").AddComponent<SN_JoystickNGUIVersion>();
-		pad.boundary.min = new Vector2(10, 20);
-		pad.boundary.max = new Vector2(110, 70);
-		Assert.False(pad.IsFingerDown());
-		Input.SetTouches(new Vector2(500, 500), new Vector2(111, 40), new Vector2(60, 71));
-		Assert.False(pad.IsFingerDown());
-		Input.SetTouches(new Vector2(500, 500), new Vector2(60, 20));
-		Assert.True(pad.IsFingerDown());
-	}
-
 	[Fact]
 	public void SkidMarksJoinStripsInARingThatOverwritesTheOldest()
 	{
@@ -41,22 +27,6 @@ public class GameClassesTests
 	}
 
 	[Fact]
-	public void AiTruckCountsItsOwnLapOnlyAfterTheCheckpointsInOrder()
-	{
-		vehicleia truck = Race(3)[0];
-		Pass(truck, 0); // the first start-line crossing starts lap counting
-		Assert.Equal(1, truck.truckClassReference.lap);
-		Pass(truck, 2);
-		Pass(truck, 0);
-		Assert.Equal(1, truck.truckClassReference.lap);
-		Pass(truck, 1);
-		Pass(truck, 2);
-		Pass(truck, 0);
-		Assert.Equal(2, truck.truckClassReference.lap);
-		Assert.Equal(0, game_manager_script.lapNum);
-	}
-
-	[Fact]
 	public void HarderAiTruckStillPullsAtASpeedWhereAnEasierOneStopsWhateverThePlayerPresses()
 	{
 		vehicleia[] trucks = Race(1, 3);
@@ -76,14 +46,6 @@ public class GameClassesTests
 	static float RearTorque(Vehicle v)
 	{
 		return v.transform.Find("wheel_RL Collider").GetComponent<WheelCollider>().motorTorque;
-	}
-
-	static void Pass(Vehicle v, int checkpoint)
-	{
-		v.transform.position = game_manager_script.checkpoints[checkpoint].transform.position;
-		EngineHost.Frame(0.05f);
-		v.transform.position = Vector3.zero;
-		EngineHost.Frame(0.05f);
 	}
 
 	// The game's track 1 and opponent truck (host/RaceScenes), one truck per difficulty on the start

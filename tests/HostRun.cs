@@ -35,8 +35,8 @@ public static class HostRun
 	// Everything printed from the last time the command was typed.
 	public static string Tail(string output, string command) => output.Substring(output.LastIndexOf("> " + command));
 
-	// From the launch (offline) through the menu's race set-up: name Bob, the mode, track 1, the easy setting, truck 3 (green).
-	public static string Pick(string mode) => "offline\nwait 4\ntype nameField Bob\npress GUI_functions validName\npress GUI_functions togRace\n"
+	// From the launch (offline) through the menu's race set-up: the name (Bob), the mode, track 1, the easy setting, truck 3 (green).
+	public static string Pick(string mode, string name = "Bob") => "offline\nwait 4\ntype nameField " + name + "\npress GUI_functions validName\npress GUI_functions togRace\n"
 		+ "press GUI_functions " + mode + "\npress GUI_functions trackSel1\npress GUI_functions diffSel1\npress GUI_functions truckSel3\n";
 
 	// A key skips the track preview 7 s after the pick; 9 s later the countdown is over and the race is on.

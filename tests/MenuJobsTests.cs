@@ -76,7 +76,7 @@ public class MenuJobsTests
 		Assert.Contains("settings mode=3 track=1 diff=2 truck=5 player=Ann", run);
 		Assert.Contains("camera scene_manager/loadingCam1", run);
 		Assert.Contains("text race/trackPage: Choose a track", run);
-		Assert.Contains("text race/diffSelection: Hard | Medium | Easy", run);
+		Assert.Contains("text race/diffSelection: Easy | Medium | Hard", run);
 		Assert.Contains("where carousel pos -3.516", run);
 		Assert.Contains("settings mode=2 track=2 diff=3 truck=4", run);
 		Assert.Contains("scenes: game_manager", run);

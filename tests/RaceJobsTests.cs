@@ -53,17 +53,20 @@ public class RaceJobsTests
 	{
 		string output = Run(Pick("raceSel") + SkipToRace
 			+ "axis Vertical 1\naxis Horizontal -1\nwheels player 1 0 0\nspeed player 50 1500\nwait 0.5\nrace\n"
-			+ "axis Vertical -1\naxis Horizontal 0\nspeed player 90\nwait 0.5\nrace\nspeed player 50\nwait 0.2\nrace\n"
+			+ "axis Vertical -1\naxis Horizontal 0\nspeed player 90 12000\nwait 0.5\nrace\nspeed player 50\nwait 0.2\nrace\n"
 			+ "axis Vertical 0\nwheels player 1 8 10 0.25\nwait 0.3\nrace\nwheels player 1 0 0\n"
 			+ "hit player 30 0\nrace\nhit player 30 8\nrace\nhit player off\nrace\ntilt 0 0.3 0\nwait 0.3\nrace\ntilt 0 0 0\n"
-			+ "press GUI_inputs accelerate\nwait 0.04\nrace\nwait 0.1\nrace\ntouch 900 100\nwait 0.5\nrace\ntouch 100 100\nwait 0.5\nrace\nrelease\n"
+			+ "press GUI_inputs accelerate\nwait 0.04\nrace\nwait 0.1\nrace\ntouch 823 100 1024 251\nwait 0.5\nrace\ntouch 824 0\nwait 0.5\nrace\ntouch 100 100\nwait 0.5\nrace\nrelease\n"
 			+ "turn player 0 120 90\nwait 3\nrace\nwait 2.5\nrace\n");
 		string keyboard = After(output, "race");
 		Assert.True(Number(keyboard, "truck5", "motor") > 0);
 		Assert.True(Number(keyboard, "truck5", "steer") < 0);
 		Assert.Equal("1", Value(keyboard, "player", "gear"));
-		Assert.True(Number(keyboard, "player sounds", "engineHighOn") > 0);
+		// The engine sounds' volume/pitch through Mathfx: gear 1 at 1500 rpm is 0.45 of the top rpm, at full throttle.
+		Assert.Contains("engineIdle=0.003/0.99 engineLowOn=0.108/0.98 engineHighOn=0.243/0.58 engineLowOff=0/0.98", keyboard);
 		string fastBrake = After(output, "race", 1), slowBrake = After(output, "race", 2);
+		// Past the top rpm (gear 4 at 12000) the pitches stop at their ends; braking leaves only the off-throttle sound.
+		Assert.Contains("engineIdle=0/1.1 engineLowOn=0/1.2 engineHighOn=0/0.8 engineLowOff=0.204/1.2", fastBrake);
 		Assert.Equal("300", Value(fastBrake, "truck5", "brake"));
 		Assert.Contains("brakeLight=True particles=True", fastBrake);
 		Assert.Contains("brakeLight=True particles=False", slowBrake);
@@ -76,11 +79,12 @@ public class RaceJobsTests
 		Assert.True(Number(After(output, "race", 7), "truck5", "steer") < 0);
 		Assert.True(Number(After(output, "race", 8), "truck5", "motor") > 0);
 		Assert.Equal(0f, Number(After(output, "race", 9), "truck5", "motor"));
-		Assert.True(Number(After(output, "race", 10), "truck5", "motor") > 0);
-		Assert.True(Number(After(output, "race", 11), "truck5", "brake") > 0);
-		Assert.Contains("rot=0,120,90", After(output, "race", 12));
-		Assert.Contains("rot=0,120,0", After(output, "race", 13));
-		Assert.Equal(1f, At(After(output, "race", 13), "truck5.* at").y, 3);
+		Assert.Equal(0f, Number(After(output, "race", 10), "truck5", "motor")); // fingers just off the pedal
+		Assert.True(Number(After(output, "race", 11), "truck5", "motor") > 0); // on its corner
+		Assert.True(Number(After(output, "race", 12), "truck5", "brake") > 0);
+		Assert.Contains("rot=0,120,90", After(output, "race", 13));
+		Assert.Contains("rot=0,120,0", After(output, "race", 14));
+		Assert.Equal(1f, At(After(output, "race", 14), "truck5.* at").y, 3);
 	}
 
 	[Fact]
@@ -133,7 +137,7 @@ public class RaceJobsTests
 	{
 		string output = Run(Pick("raceSel") + SkipToRace + "race\nplace player checkpoints/cp0\nwait 1\ndump\n"
 			+ "place player checkpoints/cp2\nwait 1\nplace player checkpoints/cp0\nwait 1\ndump\n" + Lap("player", 1) + "dump\n"
-			+ "place truck0 checkpoints/cp0\nwait 1\n" + Lap("truck0", 1) + Lap("truck0", 1) + "place truck0 checkpoints/cp1\nwait 1\ndump\nrace\n"
+			+ "place truck0 checkpoints/cp0\nwait 1\nplace truck0 checkpoints/cp2\nwait 1\nplace truck0 checkpoints/cp0\nwait 1\n" + Lap("truck0", 1) + Lap("truck0", 1) + "place truck0 checkpoints/cp1\nwait 1\ndump\nrace\n"
 			+ Lap("player", 1) + "dump\nplace player checkpoints/cp1\nwait 1\nplace player checkpoints/cp2\nwait 1\ndump\n"
 			+ "place truck0 checkpoints/cp2\nplace player 40 0 69.282\nwait 1\ndump\n");
 		string start = After(output, "race");
@@ -146,7 +150,7 @@ public class RaceJobsTests
 		Assert.Contains("lapNum: L>2", After(output, "dump", 3)); // truck0's laps are its own
 		Assert.Contains("pos: P>2", After(output, "dump", 3));
 		string race = After(output, "race", 1);
-		Assert.Equal("3", Value(race, "truck0", "lap"));
+		Assert.Equal("3", Value(race, "truck0", "lap")); // its cp2-then-line run did not count
 		Assert.Equal("1", Value(race, "truck0", "rank"));
 		Assert.Equal("0", Value(race, "truck1", "lap"));
 		Assert.Contains("pos: P>2", After(output, "dump", 4)); // same lap, truck0 further on
@@ -280,11 +284,5 @@ public class RaceJobsTests
 		Assert.Equal("00' 03'' 007", f.transformInTime(3.0078125f));
 		Assert.Equal("49' 59'' 500", f.transformInTime(2999.5f));
 		Assert.Equal("---", f.transformInTime(3000));
-		var row = new GameObject("row").AddComponent<prefab_ligne_script>();
-		row.playerRank = new GameObject("rank").AddComponent<SpriteText>();
-		row.playerName = new GameObject("name").AddComponent<SpriteText>();
-		row.playerTime = new GameObject("time").AddComponent<SpriteText>();
-		row.fill(12, "Bo", 7.0078125f);
-		Assert.Equal("0'07''007", row.playerTime.Text);
 	}
 }

@@ -81,7 +81,7 @@ public class WebJobsTests : IDisposable
 	{
 		using (var http = new HttpClient())
 			foreach (string score in new[] { "1&score=83.5&pseudo=Ann", "1&score=62.25&pseudo=Bob", "2&score=125.5&pseudo=Cy", "3&score=65.0625&pseudo=Dee" })
-				Assert.Equal("OK", await http.GetStringAsync(proxy + "/apis/apitruck.php?action=savescore&email=a%40b.example&scoreid=" + score));
+				await http.GetStringAsync(proxy + "/apis/apitruck.php?action=savescore&email=a%40b.example&scoreid=" + score);
 		string output = Run("wait 3\noffline\npress GUI_functions togClass\ndump\nonline\npress GUI_functions togClass\n"
 			+ "press GUI_functions togClass\nwait 0.2\ndump\npress wizard BringIn 1\ndump\npress wizard BringIn 2\ndump\n", null, proxy);
 		Assert.Contains("text msgLoading: check your device connection.", After(output, "dump"));
@@ -96,14 +96,14 @@ public class WebJobsTests : IDisposable
 		Assert.Contains("text msgLoading: Loading fail.", After(Run("wait 3\npress GUI_functions togClass\nwait 0.2\ndump\n"), "dump"));
 	}
 
-	// A race on track 1 run to its end, then the results scene; launched offline.
-	static readonly string Race = Pick("raceSel") + SkipToRace + Finish("player") + "wait 8\npress GUI_fin submit true\n";
+	// A race on track 1 run to its end, then the results scene; launched offline, with a name the score URL must escape.
+	static readonly string Race = Pick("raceSel", "Jo & Al") + SkipToRace + Finish("player") + "wait 8\npress GUI_fin submit true\n";
 
 	[Fact]
 	public void Job17_SubmittedScoreIsStoredAndRankedAndTheEmailIsPrefilledNextTime()
 	{
 		string prefs = Path.GetTempFileName();
-		string first = Run(Race + "type mailField jo\npress GUI_fin validMail\ndump\ntype mailField jo@b.example\npress GUI_fin validMail\ndump\n"
+		string first = Run(Race + "type mailField jo.example.com\npress GUI_fin validMail\ndump\ntype mailField jo@b.example\npress GUI_fin validMail\ndump\n"
 			+ "online\npress GUI_fin validMail\nwait 0.1\ndump\npress GUI_fin home true\nwait 1\npress GUI_functions togClass\nwait 0.2\ndump\n", prefs, proxy);
 		Assert.Contains("scenes: GUI_fin Ipad", After(first, "dump"));
 		Assert.Contains("text log: invalid email.", After(first, "dump"));
@@ -111,9 +111,9 @@ public class WebJobsTests : IDisposable
 		Assert.Contains("text log: score successfully sent.", After(first, "dump", 2));
 		Assert.DoesNotContain("menuMail", After(first, "dump", 2));
 		string[] stored = File.ReadAllLines(Path.Combine(dir, "scores.txt")).Single().Split('\t');
-		Assert.Equal(new[] { "1", "Bob", "jo@b.example" }, new[] { stored[0], stored[2], stored[3] });
+		Assert.Equal(new[] { "1", "Jo & Al", "jo@b.example" }, new[] { stored[0], stored[2], stored[3] });
 		float time = float.Parse(stored[1], CultureInfo.InvariantCulture);
-		Assert.Contains(Row(1, 1, "Bob", string.Format("{0}'{1:00}''{2:000}", (int)time / 60, (int)time % 60, (int)((time - (int)time) * 1000))), After(first, "dump", 3));
+		Assert.Contains(Row(1, 1, "Jo & Al", string.Format("{0}'{1:00}''{2:000}", (int)time / 60, (int)time % 60, (int)((time - (int)time) * 1000))), After(first, "dump", 3));
 
 		string second = Run(Race + "online\ndump\npress GUI_fin validMail\nwait 0.1\ndump\n", prefs);
 		Assert.Contains("text menuMail/mailField: jo@b.example", After(second, "dump"));

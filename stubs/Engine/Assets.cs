@@ -17,10 +17,7 @@ namespace UnityEngine
 		public float mipMapBias;
 	}
 
-	public enum TextureFormat
-	{
-		ARGB32 = 5
-	}
+	public enum TextureFormat { ARGB32 }
 
 	public class Texture2D : Texture
 	{

@@ -75,17 +75,7 @@ namespace UnityEngine
 		public bool emit = true;
 	}
 
-	public enum TouchScreenKeyboardType
-	{
-		Default,
-		ASCIICapable,
-		NumbersAndPunctuation,
-		URL,
-		NumberPad,
-		PhonePad,
-		NamePhonePad,
-		EmailAddress
-	}
+	public enum TouchScreenKeyboardType { Default }
 
 	public class TouchScreenKeyboard
 	{

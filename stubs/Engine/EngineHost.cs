@@ -161,7 +161,7 @@ namespace UnityEngine
 			Action build;
 			if (!scenes.TryGetValue(name, out build))
 			{
-				Output("ERROR Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				Output("ERROR no scene named '" + name + "' is registered, so it is not loaded");
 				return false;
 			}
 			if (!additive)
@@ -344,7 +344,7 @@ namespace UnityEngine
 				foreach (Component c in go.components.ToArray())
 					if (c is MonoBehaviour && !c.destroyed && Call((MonoBehaviour)c, method, value, hasValue)) found = true;
 			if (!found && options == SendMessageOptions.RequireReceiver)
-				Output("ERROR SendMessage " + method + " has no receiver!");
+				Output("ERROR nothing on the object takes the message " + method);
 		}
 
 		// Engine events (triggers, collisions) to the awake scripts of a live active object.

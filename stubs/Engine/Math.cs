@@ -281,28 +281,24 @@ namespace UnityEngine
 			return Clamp(t - Floor(t / length) * length, 0f, length);
 		}
 
-		// Critically damped spring towards target over Time.deltaTime, as the engine computes it:
-		// smoothTime is roughly the time to get there, the velocity is carried in currentVelocity, and
-		// it never overshoots.
+		// Eases current towards target over Time.deltaTime like a critically damped spring, stiff enough
+		// that smoothTime is about the time to get there: the spring's exact motion, with the speed kept
+		// in currentVelocity from call to call. It stops at target rather than pass it.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			float deltaTime = Time.deltaTime;
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target;
-			float originalTo = target;
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (originalTo - current > 0f == output > originalTo)
+			float dt = Time.deltaTime;
+			float rate = 2f / Max(smoothTime, 0.0001f);
+			float offset = current - target;
+			float drift = currentVelocity + rate * offset;
+			float decay = (float)System.Math.Exp(-rate * dt);
+			float next = target + (offset + drift * dt) * decay;
+			currentVelocity = (currentVelocity - rate * drift * dt) * decay;
+			if ((target - current) * (target - next) < 0f)
 			{
-				output = originalTo;
-				currentVelocity = (output - originalTo) / deltaTime;
+				next = target;
+				currentVelocity = 0f;
 			}
-			return output;
+			return next;
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the engine's object model: Object (destroyed objects compare equal to null),
-// GameObject (Unity 3 per-object `active`), Component, Behaviour and MonoBehaviour. The life cycle,
+// GameObject (the engine's per-object `active`), Component, Behaviour and MonoBehaviour. The life cycle,
 // messages, coroutines and scenes behind them are in EngineHost.cs.
 using System;
 using System.Collections;
@@ -93,7 +93,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return trans; } }
 
-		// Unity 3: the object's own flag; children keep theirs.
+		// The object's own flag, as the engine has it; children keep theirs.
 		public bool active
 		{
 			get { return activeSelf; }

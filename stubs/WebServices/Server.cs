@@ -5,7 +5,7 @@
 //   /apis/apitruck.php?action=getranks   <rank1>..<rank3> with <name>/<score> pairs, lowest time first
 //   /API/getCampagne/W/H/                the campaign of DATADIR/campaign.txt, or "error" without one
 //   /API/statcall/ID/                    counts a click on campaign ID
-//   the campaign's CAMPAGNE_IMAGE path   a blank 480x320 PNG
+//   the campaign's CAMPAGNE_IMAGE path   sponsor.png beside the server, a blank 480x320 placeholder
 // DATADIR/campaign.txt holds one KEY=value a line, read on each request, e.g.
 //   CAMPAGNE_ID=7
 //   CAMPAGNE_NAME=Sponsor
@@ -15,7 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -94,7 +93,7 @@ public class Server
 		else if (campaign != null && campaign.TryGetValue("CAMPAGNE_IMAGE", out string image) && path == image)
 		{
 			type = "image/png";
-			return BlankPng(480, 320);
+			return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "sponsor.png"));
 		}
 		else
 		{
@@ -140,48 +139,5 @@ public class Server
 				values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
 		}
 		return values;
-	}
-
-	// A white greyscale PNG built here: signature, IHDR, zlib-compressed IDAT, IEND.
-	private static byte[] BlankPng(int width, int height)
-	{
-		MemoryStream raw = new MemoryStream();
-		using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-		{
-			byte[] row = new byte[width + 1];
-			for (int i = 1; i <= width; i++) row[i] = 255;
-			for (int y = 0; y < height; y++) z.Write(row, 0, row.Length);
-		}
-		MemoryStream png = new MemoryStream();
-		png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
-		byte[] header = new byte[13];
-		BigEndian(header, 0, (uint)width);
-		BigEndian(header, 4, (uint)height);
-		header[8] = 8; // bit depth; colour type 0, deflate, no filter, no interlace
-		Chunk(png, "IHDR", header);
-		Chunk(png, "IDAT", raw.ToArray());
-		Chunk(png, "IEND", new byte[0]);
-		return png.ToArray();
-	}
-
-	private static void Chunk(Stream s, string kind, byte[] data)
-	{
-		byte[] buf = new byte[12 + data.Length];
-		BigEndian(buf, 0, (uint)data.Length);
-		Encoding.ASCII.GetBytes(kind, 0, 4, buf, 4);
-		data.CopyTo(buf, 8);
-		uint crc = 0xFFFFFFFF;
-		for (int i = 4; i < 8 + data.Length; i++)
-		{
-			crc ^= buf[i];
-			for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-		}
-		BigEndian(buf, 8 + data.Length, ~crc);
-		s.Write(buf, 0, buf.Length);
-	}
-
-	private static void BigEndian(byte[] b, int i, uint v)
-	{
-		b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v;
 	}
 }
