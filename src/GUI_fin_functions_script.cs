@@ -71,7 +71,7 @@ public class GUI_fin_functions_script : MonoBehaviour
         {
             UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
         }
-        if (scene_manager_script.plateforme == 3)
+        else if (scene_manager_script.plateforme == 3)
         {
             UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
         }

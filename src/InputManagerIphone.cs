@@ -34,6 +34,7 @@ public class InputManagerIphone : MonoBehaviour {
 			if(Input.GetAxis("Vertical")<-0.3f || Input.GetAxis("Vertical")>0.3f)	keyboardThrottlingInputRightNow = true;
 			else	keyboardThrottlingInputRightNow = false;
 		}
+		else	keyboardThrottlingInputRightNow = false;
 		
 		float keyboardSteerSens = 0.05f;
 		// Velocity restarts at 0 on every call, so SmoothDamp carries no velocity from frame to
@@ -66,7 +67,7 @@ public class InputManagerIphone : MonoBehaviour {
 		// Gives 0.45..0.55 as sensitivity goes 1..0; at 0.5 it is 0.5, so tilt ±0.5 maps to steer
 		// ∓1.
 		float accSens = Mathf.Lerp(1-scene_manager_script.sensitivity,0.5f,0.9f);
-		if(accelerometerY<0.5f || accelerometerY>0.05f) {
+		if(accelerometerY<-0.05f || accelerometerY>0.05f) {
 			steer = -(Mathf.Clamp(accelerometerY,-accSens,accSens))*(1/accSens);
 		} else {
 			steer = 0;

@@ -214,7 +214,9 @@ public class SN_AdIntermissionHandler : MonoBehaviour {
 	public virtual IEnumerator onAdDisplayEnded(){
 		// make this object stop drawn ...
 		adIsReadyForDisplay = false;
-		// Clearing the texture makes parseXML start a new download on the next run.
+		// Clearing the texture makes parseXML start a new download on the next run, so this one
+		// is destroyed.
+		Destroy(Blackbox.sponsorLogoTexture);
 		Blackbox.sponsorLogoTexture = null;
 		campaignId = "-1";
 		alreadyTriggeredOpeningLink = false;

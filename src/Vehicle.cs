@@ -19,8 +19,8 @@ public class Vehicle : MonoBehaviour
 	private game_manager_script scpt;
 	private bool firstTime = true;
 	/// <summary>
-	/// Index of the next checkpoint to hit; it starts at lapMax, so the first pass through
-	/// checkpoints[0] counts as crossing the start line.
+	/// Index of the next checkpoint to hit; it starts at the number of checkpoints, so the first
+	/// pass through checkpoints[0] counts as crossing the start line.
 	/// </summary>
 	private int check;
 
@@ -154,7 +154,7 @@ public class Vehicle : MonoBehaviour
 		
 		go = GameObject.Find("game_manager");
 	   	scpt = go.GetComponent<game_manager_script>();
-	   	check = game_manager_script.lapMax;
+	   	check = game_manager_script.checkpoints.Length;
 	   	
 	   	skidmarks = GameObject.FindWithTag("skidmark").GetComponent<Skidmarks>();
 		fxVolume = scene_manager_script.volumeFx;
@@ -270,9 +270,8 @@ public class Vehicle : MonoBehaviour
 	public void OnTriggerEnter(Collider other)
 	{
 		// Checkpoint 0 counts only after every other checkpoint has been passed in order, which
-		// blocks shortcuts; check runs from 1 to lapMax, so the course must have at least lapMax+1
-		// checkpoints.
-		if(other==game_manager_script.checkpoints[0] && check == game_manager_script.lapMax)
+		// blocks shortcuts; check runs from 1 to the number of checkpoints, where all are passed.
+		if(other==game_manager_script.checkpoints[0] && check == game_manager_script.checkpoints.Length)
 		{
 			// The first crossing is the race start, so no lap time is stored.
 			countPlayerLap(!firstTime);
@@ -286,7 +285,7 @@ public class Vehicle : MonoBehaviour
 			lapNum++;
 			truckClassReference.lap = truckClassReference.lap+1;
 		}
-		else if(other == game_manager_script.checkpoints[check]) check++;
+		else if(check < game_manager_script.checkpoints.Length && other == game_manager_script.checkpoints[check]) check++;
 	}
 
 	/// <summary>
@@ -679,7 +678,7 @@ public class Vehicle : MonoBehaviour
 		
 		if(Mathf.Sign(throttle) > 0 && currentSpeed < maxSpeed) //Speed limit
 			tmpMotorTorque = throttle * currentEnginePower;
-		else if(Mathf.Sign(throttle) < 0 && currentSpeed < 0 && currentSpeed > -20) tmpMotorTorque = throttle * currentEnginePower;
+		else if(Mathf.Sign(throttle) < 0 && currentSpeed <= 0 && currentSpeed > -20) tmpMotorTorque = throttle * currentEnginePower;
 
 
 		WheelCollider tmpWheelCollider;

@@ -333,7 +333,7 @@ public class game_manager_script : MonoBehaviour
    		// This shuffles the remaining colours in place so opponents get a different order each
    		// race.
    		for (int j = matArray.length - 1; j > 0; j--) {
-			randomNumber = Random.Range(0, j);
+			randomNumber = Random.Range(0, j + 1);
 			Material temp = (Material)matArray[j];
 			matArray[j] = matArray[randomNumber];
 			matArray[randomNumber] = temp;

@@ -12,7 +12,7 @@ public class guiTruck : MonoBehaviour
 		
 		// Device tilt on the y axis drives the menu truck's roll.
 		float v = Input.acceleration.y;
-		if (v < 0.05f || v > 0.05f) 
+		if (v < -0.05f || v > 0.05f) 
 			steer = - Mathf.Clamp(v,-0.4f,0.4f) * 10;
 		else 
 			steer = 0;

@@ -200,7 +200,7 @@ public class scene_manager_script : MonoBehaviour
     public virtual void Update()
     {
         // Streaming progress is summed across the whole queue every frame, and the queued scenes
-        // are added only when the sum exactly equals itemToLoad.
+        // are added only once every one of them has fully streamed.
         if (scene_manager_script.loadingFrame)
         {
             scene_manager_script.bytesLoaded = 0;
@@ -216,9 +216,9 @@ public class scene_manager_script : MonoBehaviour
                 // 3.
                 scene_manager_script.bytesLoaded += UnityEngine.Application.GetStreamProgressForLevel(scene_manager_script.tempName);
             }
-            // itemToLoad counts only scenes that were not yet loadable, while this sum covers
-            // every queued scene, so the two may never match exactly.
-            if (scene_manager_script.bytesLoaded == scene_manager_script.itemToLoad)
+            // The sum covers every queued scene, loadable ones included, so it is compared with
+            // the queue's length, not with itemToLoad.
+            if (scene_manager_script.bytesLoaded == scene_manager_script.queue.length)
             {
                 scene_manager_script.loadingFrame = false;
                 finishLoad();

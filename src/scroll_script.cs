@@ -50,12 +50,11 @@ public class scroll_script : MonoBehaviour
 
     public virtual void Update()
     {
-        // Moves only once every delayer seconds, but the step uses the current frame's deltaTime
-        // rather than the time since the last move.
+        // Moves only once every delayer seconds, by the distance of the time since the last move.
         if ((UnityEngine.Time.time >= this.next))
         {
+            var speed = (this.move / this.screenWidth) * (UnityEngine.Time.time - (this.next - this.delayer));
             this.next = UnityEngine.Time.time + this.delayer;
-            var speed = (this.move / this.screenWidth) * UnityEngine.Time.deltaTime;
             this.x_1 -= speed;
             this.x_2 -= speed;
             this.x_3 -= speed;

@@ -92,9 +92,19 @@ public class MenuJobsTests
 		Assert.Contains("TouchScreenKeyboard opened", first);
 		Assert.Contains("TouchScreenKeyboard hidden", first);
 		Assert.Contains("noName", Run(Menu, prefs));
+
+		// Moving every 0.1 s, the sprites still go 500 pixels a second.
+		Wizard();
+		var scroll = GameObject.Find("scroller").GetComponent<scroll_script>();
+		scroll.delayer = 0.1f;
+		EngineHost.Frame(1f / 30);
+		Transform sprite = scroll.spt1.transform;
+		float x = sprite.GetComponent<PackedSprite>().screenPosition.x;
+		for (int i = 0; i < 30; i++) EngineHost.Frame(1f / 30);
+		Assert.InRange(x - sprite.GetComponent<PackedSprite>().screenPosition.x, 400, 500);
 	}
 
-	static GUI_functions_script Wizard()
+	internal static GUI_functions_script Wizard()
 	{
 		PlayerPrefs.FilePath = Path.GetTempFileName();
 		EngineHost.Reset();

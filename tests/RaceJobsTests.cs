@@ -57,7 +57,8 @@ public class RaceJobsTests
 			+ "axis Vertical 0\nwheels player 1 8 10 0.25\nwait 0.3\nrace\nwheels player 1 0 0\n"
 			+ "hit player 30 0\nrace\nhit player 30 8\nrace\nhit player off\nrace\ntilt 0 0.3 0\nwait 0.3\nrace\ntilt 0 0 0\n"
 			+ "press GUI_inputs accelerate\nwait 0.04\nrace\nwait 0.1\nrace\ntouch 823 100 1024 251\nwait 0.5\nrace\ntouch 824 0\nwait 0.5\nrace\ntouch 100 100\nwait 0.5\nrace\nrelease\n"
-			+ "turn player 0 120 90\nwait 3\nrace\nwait 2.5\nrace\n");
+			+ "turn player 0 120 90\nwait 3\nrace\nwait 2.5\nrace\n"
+			+ "axis Vertical 1\nwait 0.1\ntouch 900 100\nwait 0.1\naxis Vertical 0\nrelease\nwait 0.5\nrace\naxis Vertical -1\nspeed player 0\nwait 0.2\nrace\n");
 		string keyboard = After(output, "race");
 		Assert.True(Number(keyboard, "truck5", "motor") > 0);
 		Assert.True(Number(keyboard, "truck5", "steer") < 0);
@@ -85,6 +86,8 @@ public class RaceJobsTests
 		Assert.Contains("rot=0,120,90", After(output, "race", 13));
 		Assert.Contains("rot=0,120,0", After(output, "race", 14));
 		Assert.Equal(1f, At(After(output, "race", 14), "truck5.* at").y, 3);
+		Assert.Equal(0f, Number(After(output, "race", 15), "truck5", "motor")); // key and pedal held together, then both let go
+		Assert.True(Number(After(output, "race", 16), "truck5", "motor") < 0); // reversing from a standstill
 	}
 
 	[Fact]
@@ -135,7 +138,7 @@ public class RaceJobsTests
 	[Fact]
 	public void Job12_LapsCountOnlyInOrderOpponentsKeepTheirOwnAndTheLeaderRanksFirst()
 	{
-		string output = Run(Pick("raceSel") + SkipToRace + "race\nplace player checkpoints/cp0\nwait 1\ndump\n"
+		string output = Run(Pick("raceSel") + SkipToRace + "race\nplace player checkpoints/cp2\nwait 1\nplace player checkpoints/cp0\nwait 1\ndump\n"
 			+ "place player checkpoints/cp2\nwait 1\nplace player checkpoints/cp0\nwait 1\ndump\n" + Lap("player", 1) + "dump\n"
 			+ "place truck0 checkpoints/cp0\nwait 1\nplace truck0 checkpoints/cp2\nwait 1\nplace truck0 checkpoints/cp0\nwait 1\n" + Lap("truck0", 1) + Lap("truck0", 1) + "place truck0 checkpoints/cp1\nwait 1\ndump\nrace\n"
 			+ Lap("player", 1) + "dump\nplace player checkpoints/cp1\nwait 1\nplace player checkpoints/cp2\nwait 1\ndump\n"
@@ -143,7 +146,7 @@ public class RaceJobsTests
 		string start = After(output, "race");
 		for (int i = 0; i < 5; i++)
 			Assert.True(Number(start, "truck" + i, "motor") > 0); // the opponents drive along the waypoints
-		Assert.Contains("lapNum: L>1", After(output, "dump"));
+		Assert.Contains("lapNum: L>1", After(output, "dump")); // driven the wrong way to cp2 first
 		Assert.Contains("pos: P>1", After(output, "dump"));
 		Assert.Contains("lapNum: L>1", After(output, "dump", 1)); // the start line again without cp1 and cp2
 		Assert.Contains("lapNum: L>2", After(output, "dump", 2));
@@ -243,6 +246,21 @@ public class RaceJobsTests
 
 	static truckClass Truck(string name, int lap = 0, int curvePoint = 1, float dist = 0, float time = 0, int points = 0) =>
 		new truckClass { Name = name, lap = lap, curvePoint = curvePoint, curvePointDist = dist, totalTime = time, totalPoints = points };
+
+	[Fact]
+	public void QueuedScenesWaitWhileOneOfThemIsStillStreaming()
+	{
+		MenuJobsTests.Wizard();
+		RaceScenes.Register();
+		scene_manager_script.queue.Push("scene_1");
+		scene_manager_script.queue.Push("scene_9"); // not registered: never streamed
+		scene_manager_script.loadQueue();
+		EngineHost.Frame(1f / 30);
+		Assert.Equal(2, scene_manager_script.queue.length);
+		Assert.DoesNotContain("scene_1", EngineHost.LoadedScenes);
+		scene_manager_script.queue.Clear();
+		scene_manager_script.loadingFrame = false;
+	}
 
 	[Fact]
 	public void RanksGoByLapThenWaypointThenDistanceAndWaitWhileATruckIsOnAnEdgeWaypoint()
