@@ -98,10 +98,10 @@ public class MenuJobsTests
 		var scroll = GameObject.Find("scroller").GetComponent<scroll_script>();
 		scroll.delayer = 0.1f;
 		EngineHost.Frame(1f / 30);
-		Transform sprite = scroll.spt1.transform;
-		float x = sprite.GetComponent<PackedSprite>().screenPosition.x;
+		var sprite = scroll.spt1.GetComponent<PackedSprite>();
+		float x = sprite.screenPosition.x;
 		for (int i = 0; i < 30; i++) EngineHost.Frame(1f / 30);
-		Assert.InRange(x - sprite.GetComponent<PackedSprite>().screenPosition.x, 400, 500);
+		Assert.InRange(x - sprite.screenPosition.x, 400, 500);
 	}
 
 	internal static GUI_functions_script Wizard()
