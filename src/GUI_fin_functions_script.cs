@@ -1,19 +1,13 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using Boo.Lang;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
-using Object = UnityEngine.Object;
 using Array = UnityScript.Lang.Array;
-using System.Runtime.CompilerServices;
 
 [Serializable]
 public class GUI_fin_functions_script : MonoBehaviour
 {
     private bool toggleSub;
-    private int rank;
+    private int rank = 5;
     public SpriteText msg;
     public UILabel trackNum;
     public GameObject menuClassement;
@@ -23,41 +17,32 @@ public class GUI_fin_functions_script : MonoBehaviour
     public UILabel log;
     public GameObject[] tabSel;
     public UILabel[] msgTab;
-    private Array tab1;
-    private Array tabP;
+    private Array tab1 = new Array();
+    private Array tabP = new Array();
     public int[] rewardTab;
     public AudioSource musiqueSource;
 
-    public GUI_fin_functions_script()
-    {
-        rank = 5;
-        tab1 = new Array();
-        tabP = new Array();
-    }
-
     public virtual void Awake()
     {
-        musiqueSource.volume = 1 * global::scene_manager_script.volumeGeneral;
-        global::scene_manager_script.playZik1();
+        musiqueSource.volume = 1 * scene_manager_script.volumeGeneral;
+        scene_manager_script.playZik1();
         if (msg != null)
         {
-            msg.Text = "Welcome - " + global::scene_manager_script.player_name;
+            msg.Text = "Welcome - " + scene_manager_script.player_name;
         }
-        trackNum.text = global::scene_manager_script.champTrack + "/3";
+        trackNum.text = scene_manager_script.champTrack + "/3";
         menuChampionnat.SetActiveRecursively(false);
         menuMail.SetActiveRecursively(false);
-        selectRank(global::scene_manager_script.pos);
+        selectRank(scene_manager_script.pos);
         // setTabPerTime drains truckTab while sorting, so tab1 holds the only ordered copy.
-        tab1 = setTabPerTime(global::scene_manager_script.truckTab);
+        tab1 = setTabPerTime(scene_manager_script.truckTab);
         this.fillTab(tab1);
-        return;
     }
 
     public virtual void Update()
     {
         // Applied every frame so that changes to volumeGeneral take effect right away.
-        musiqueSource.volume = 1 * global::scene_manager_script.volumeGeneral;
-        return;
+        musiqueSource.volume = 1 * scene_manager_script.volumeGeneral;
     }
 
     public virtual void home( bool  @checked)
@@ -69,43 +54,39 @@ public class GUI_fin_functions_script : MonoBehaviour
         // Every platform branch loads the same menu scene.
         if (scene_manager_script.plateforme == 0)
         {
-            UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
+            Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
         }
         else if (scene_manager_script.plateforme == 3)
         {
-            UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
+            Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
         }
         else
         {
-            UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
+            Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
         }
-        return;
     }
 
     public virtual void restart( bool  @checked)
     {
-        bool r = true;
         if (!@checked)
         {
             return;
         }
         // Only when the championship table is showing have this race's points been added, so they
         // are taken back out of totalPoints and the stored totals before the race is replayed.
-        if (menuChampionnat.active == r)
+        if (menuChampionnat.active)
         {
-            truckClass a = null;
+            truckClass truck = null;
             int i = 0;
-            while (i < global::game_manager_script.truckArray.Length)
+            while (i < game_manager_script.truckArray.Length)
             {
-                a = game_manager_script.truckArray[i];
-                int n = a.points;
-                a.totalPoints = a.totalPoints - n;
-                scene_manager_script.playersPts[i] = (object)a.totalPoints;
+                truck = game_manager_script.truckArray[i];
+                truck.totalPoints = truck.totalPoints - truck.points;
+                scene_manager_script.playersPts[i] = truck.totalPoints;
                 i++;
             }
         }
-        global::scene_manager_script.restart();
-        return;
+        scene_manager_script.restart();
     }
 
     public virtual void submit( bool  @checked)
@@ -124,7 +105,6 @@ public class GUI_fin_functions_script : MonoBehaviour
         {
             menuMail.SetActiveRecursively(false);
         }
-        return;
     }
 
     public virtual void next( bool  @checked)
@@ -133,39 +113,33 @@ public class GUI_fin_functions_script : MonoBehaviour
         {
             return;
         }
-        if (global::scene_manager_script.gameMode == 3)
+        if (scene_manager_script.gameMode == 3)
         {
             menuChampionnat.SetActiveRecursively(true);
             menuClassement.SetActiveRecursively(false);
             menuMail.SetActiveRecursively(false);
-            int a = 0;
-            // tab1 is in finishing order, so rewardTab[a] is the reward for place a+1. rewardTab
+            int place = 0;
+            // tab1 is in finishing order, so rewardTab[place] is the reward for place + 1. rewardTab
             // needs at least as many entries as there are trucks.
-            while (a < tab1.length)
+            while (place < tab1.length)
             {
-                truckClass i = null;
-                object s = tab1[a];
-                if (!(s is truckClass))
-                {
-                    s = RuntimeServices.Coerce(s, typeof(truckClass));
-                }
-                i = (truckClass)s;
-                i.points = rewardTab[a];
-                i.totalPoints = i.totalPoints + rewardTab[a];
-                a++;
+                truckClass truck = (truckClass)tab1[place];
+                truck.points = rewardTab[place];
+                truck.totalPoints = truck.totalPoints + rewardTab[place];
+                place++;
             }
             int n = 0;
             // Adds the totals carried over from earlier races in playersPts, then stores the new
             // sum back so the next race starts from it.
-            while (n < global::game_manager_script.truckArray.Length)
+            while (n < game_manager_script.truckArray.Length)
             {
-                truckClass t = global::game_manager_script.truckArray[n];
-                int r = RuntimeServices.UnboxInt32(scene_manager_script.playersPts[n]);
-                t.totalPoints = t.totalPoints + r;
-                scene_manager_script.playersPts[n] = (object)t.totalPoints;
+                truckClass truck = game_manager_script.truckArray[n];
+                int earlierPoints = (int)scene_manager_script.playersPts[n];
+                truck.totalPoints = truck.totalPoints + earlierPoints;
+                scene_manager_script.playersPts[n] = truck.totalPoints;
                 n++;
             }
-            tabP = setTabPerPoint((Array)game_manager_script.truckArray);
+            tabP = setTabPerPoint(game_manager_script.truckArray);
             this.fillTab2(tabP);
             selectRank(getRank(tabP));
         }
@@ -173,7 +147,6 @@ public class GUI_fin_functions_script : MonoBehaviour
         {
             home(true);
         }
-        return;
     }
 
     public virtual void next2( bool  @checked)
@@ -183,29 +156,28 @@ public class GUI_fin_functions_script : MonoBehaviour
             return;
         }
         // A championship has 3 tracks. After the third, the player goes back to the menu.
-        if (global::scene_manager_script.champTrack != 3)
+        if (scene_manager_script.champTrack != 3)
         {
-            global::scene_manager_script.champTrack++;
-            global::scene_manager_script.restart();
+            scene_manager_script.champTrack++;
+            scene_manager_script.restart();
         }
         else
         {
             home(true);
         }
-        return;
     }
 
     public virtual void validMail()
     {
-        bool a = false;
+        bool valid = false;
         // Only a loose check for at least 3 characters and an '@'.
-        if (txtFld.text.Length >= 3 && txtFld.text.IndexOf("@") != (-1))
+        if (txtFld.text.Length >= 3 && txtFld.text.IndexOf("@") != -1)
         {
-            a = true;
+            valid = true;
         }
-        if (!a)
+        if (!valid)
         {
-            ((Component)log).gameObject.active = true;
+            log.gameObject.active = true;
             log.text = "invalid email.";
             // Each message hides itself after 3 seconds.
             this.Invoke("hideLog", 3f);
@@ -217,7 +189,7 @@ public class GUI_fin_functions_script : MonoBehaviour
             PlayerPrefs.SetString("email", txtFld.text);
             // Platform 2 sends without checking reachability first; a failure then shows up as a
             // download error.
-            if (global::scene_manager_script.plateforme != 2)
+            if (scene_manager_script.plateforme != 2)
             {
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                 {
@@ -225,7 +197,7 @@ public class GUI_fin_functions_script : MonoBehaviour
                 }
                 else
                 {
-                    ((Component)log).gameObject.active = true;
+                    log.gameObject.active = true;
                     log.text = "check your device connection.";
                     this.Invoke("hideLog", 3f);
                 }
@@ -235,7 +207,6 @@ public class GUI_fin_functions_script : MonoBehaviour
                 this.StartCoroutine(this.sendScore());
             }
         }
-        return;
     }
 
     public virtual void decoName()
@@ -245,16 +216,15 @@ public class GUI_fin_functions_script : MonoBehaviour
         PlayerPrefs.DeleteKey("email");
         scene_manager_script.player_name = string.Empty;
         home(true);
-        return;
     }
 
     public virtual IEnumerator sendScore()
     {
-        ((Component)log).gameObject.active = true;
+        log.gameObject.active = true;
         log.text = "submitting score ...";
         // Email and player name go through EscapeURL so '@', '&' or spaces cannot break the query
         // string; track and score are numbers and are appended as they are.
-        WWW download = new WWW("http://scores.example/apis/apitruck.php?action=savescore&email=" + WWW.EscapeURL(PlayerPrefs.GetString("email")) + "&scoreid=" + global::scene_manager_script.track + "&score=" + global::scene_manager_script.score + "&pseudo=" + WWW.EscapeURL(scene_manager_script.player_name));
+        WWW download = new WWW("http://scores.example/apis/apitruck.php?action=savescore&email=" + WWW.EscapeURL(PlayerPrefs.GetString("email")) + "&scoreid=" + scene_manager_script.track + "&score=" + scene_manager_script.score + "&pseudo=" + WWW.EscapeURL(scene_manager_script.player_name));
         yield return download;
         // On failure the mail menu stays open so the player can retry.
         if (download.error != null)
@@ -269,7 +239,6 @@ public class GUI_fin_functions_script : MonoBehaviour
             toggleSub = false;
             menuMail.SetActiveRecursively(false);
         }
-        yield break;
     }
 
     /// <summary>
@@ -278,78 +247,50 @@ public class GUI_fin_functions_script : MonoBehaviour
     /// </summary>
     public virtual int getRank( Array t)
     {
-        int a = 0;
-        string i = string.Empty;
-        truckClass n = null;
-        object r = tabP[a];
-        if (!(r is truckClass))
+        int index = 0;
+        truckClass truck = (truckClass)tabP[index];
+        while (truck.Name != scene_manager_script.player_name)
         {
-            r = RuntimeServices.Coerce(r, typeof(truckClass));
+            index++;
+            truck = (truckClass)tabP[index];
         }
-        n = (truckClass)r;
-        while (n.Name != scene_manager_script.player_name)
-        {
-            a++;
-            object s = tabP[a];
-            if (!(s is truckClass))
-            {
-                s = RuntimeServices.Coerce(s, typeof(truckClass));
-            }
-            n = (truckClass)s;
-        }
-        return a + 1;
+        return index + 1;
     }
 
     /// <summary>
-    /// Selection sort by ascending totalTime. It empties the array it is given: `a` is the same
-    /// reference as `tab`, and each pick is removed from it. With a strict '&gt;', equal times keep
+    /// Selection sort by ascending totalTime. It empties the array it is given: each pick is removed
+    /// from `tab`. With a strict '&gt;', equal times keep
     /// their original order.
     /// </summary>
     public virtual Array setTabPerTime( Array tab)
     {
-        Array a = new Array();
-        Array i = new Array();
-        int n;
-        n = 0;
-        float r;
-        r = 0f;
-        int s;
-        s = 0;
-        truckClass t = null;
-        a = tab;
-        s = a.length;
-        int v = 0;
-        while (v < s)
+        Array sorted = new Array();
+        int fastest = 0;
+        float bestTime = 0f;
+        truckClass truck = null;
+        int count = tab.length;
+        int i = 0;
+        while (i < count)
         {
-            object x = a[0];
-            if (!(x is truckClass))
+            truck = (truckClass)tab[0];
+            bestTime = truck.totalTime;
+            fastest = 0;
+            int j = 0;
+            while (j < tab.length)
             {
-                x = RuntimeServices.Coerce(x, typeof(truckClass));
-            }
-            t = (truckClass)x;
-            r = t.totalTime;
-            n = 0;
-            int w = 0;
-            while (w < a.length)
-            {
-                object y = a[w];
-                if (!(y is truckClass))
+                truck = (truckClass)tab[j];
+                if (bestTime > truck.totalTime)
                 {
-                    y = RuntimeServices.Coerce(y, typeof(truckClass));
+                    bestTime = truck.totalTime;
+                    fastest = j;
                 }
-                t = (truckClass)y;
-                if (r > t.totalTime)
-                {
-                    r = t.totalTime;
-                    n = w;
-                }
-                w++;
+                j++;
             }
-            i.Push(a[n]);
-            ((System.Collections.CollectionBase)a).RemoveAt(n);
-            v++;
+            sorted.Push(tab[fastest]);
+            tab.RemoveAt(fastest);
+            i++;
         }
-        return i;
+        return sorted;
     }
 
     /// <summary>
@@ -358,49 +299,32 @@ public class GUI_fin_functions_script : MonoBehaviour
     /// </summary>
     public virtual Array setTabPerPoint( Array tab)
     {
-        Array a = new Array();
-        Array i = new Array();
-        int n;
-        n = 0;
-        float r;
-        r = 0f;
-        int s;
-        s = 0;
-        truckClass t = null;
-        a = tab;
-        s = a.length;
-        int v = 0;
-        while (v < s)
+        Array sorted = new Array();
+        int leader = 0;
+        truckClass truck = null;
+        int count = tab.length;
+        int i = 0;
+        while (i < count)
         {
-            object y = a[0];
-            if (!(y is truckClass))
+            truck = (truckClass)tab[0];
+            int mostPoints = truck.totalPoints;
+            leader = 0;
+            int j = 0;
+            while (j < tab.length)
             {
-                y = RuntimeServices.Coerce(y, typeof(truckClass));
-            }
-            t = (truckClass)y;
-            int w = t.totalPoints;
-            n = 0;
-            int x = 0;
-            while (x < a.length)
-            {
-                object z = a[x];
-                if (!(z is truckClass))
+                truck = (truckClass)tab[j];
+                if (mostPoints < truck.totalPoints)
                 {
-                    z = RuntimeServices.Coerce(z, typeof(truckClass));
+                    mostPoints = truck.totalPoints;
+                    leader = j;
                 }
-                t = (truckClass)z;
-                if (w < t.totalPoints)
-                {
-                    w = t.totalPoints;
-                    n = x;
-                }
-                x++;
+                j++;
             }
-            i.Push(a[n]);
-            ((System.Collections.CollectionBase)a).RemoveAt(n);
-            v++;
+            sorted.Push(tab[leader]);
+            tab.RemoveAt(leader);
+            i++;
         }
-        return i;
+        return sorted;
     }
 
     /// <summary>
@@ -409,28 +333,16 @@ public class GUI_fin_functions_script : MonoBehaviour
     /// </summary>
     public virtual void fillTab( Array tab)
     {
-        int a = 0;
-        truckClass i;
-        System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(tab);
-        while (enumerator.MoveNext())
+        int label = 0;
+        foreach (truckClass truck in tab)
         {
-            object r = enumerator.Current;
-            if (!(r is truckClass))
-            {
-                r = RuntimeServices.Coerce(r, typeof(truckClass));
-            }
-            i = (truckClass)r;
-            msgTab[a].text = i.Name;
-            UnityRuntimeServices.Update(enumerator, i);
-            a++;
-            msgTab[a].text = transformInTime(i.bestLap);
-            UnityRuntimeServices.Update(enumerator, i);
-            a++;
-            msgTab[a].text = transformInTime(i.totalTime);
-            UnityRuntimeServices.Update(enumerator, i);
-            a++;
+            msgTab[label].text = truck.Name;
+            label++;
+            msgTab[label].text = transformInTime(truck.bestLap);
+            label++;
+            msgTab[label].text = transformInTime(truck.totalTime);
+            label++;
         }
-        return;
     }
 
     /// <summary>
@@ -438,50 +350,36 @@ public class GUI_fin_functions_script : MonoBehaviour
     /// </summary>
     public virtual void fillTab2( Array tab)
     {
-        int a = 0;
-        truckClass i;
-        System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(tab);
-        while (enumerator.MoveNext())
+        int label = 0;
+        foreach (truckClass truck in tab)
         {
-            object r = enumerator.Current;
-            if (!(r is truckClass))
-            {
-                r = RuntimeServices.Coerce(r, typeof(truckClass));
-            }
-            i = (truckClass)r;
-            msgTab[a].text = i.Name;
-            UnityRuntimeServices.Update(enumerator, i);
-            a++;
-            msgTab[a].text = i.totalPoints.ToString();
-            UnityRuntimeServices.Update(enumerator, i);
-            a++;
-            msgTab[a].text = i.points.ToString();
-            UnityRuntimeServices.Update(enumerator, i);
-            a++;
+            msgTab[label].text = truck.Name;
+            label++;
+            msgTab[label].text = truck.totalPoints.ToString();
+            label++;
+            msgTab[label].text = truck.points.ToString();
+            label++;
         }
-        return;
     }
 
     /// <summary>
     /// Ranks are 1-based. A rank of 0 or above tabSel.Length leaves every highlight off.
     /// </summary>
-    public virtual void selectRank( int i)
+    public virtual void selectRank( int place)
     {
-        int a;
-        a = 0;
-        while (a < tabSel.Length)
+        int index = 0;
+        while (index < tabSel.Length)
         {
-            if (a == i - 1)
+            if (index == place - 1)
             {
-                tabSel[a].active = true;
+                tabSel[index].active = true;
             }
             else
             {
-                tabSel[a].active = false;
+                tabSel[index].active = false;
             }
-            a++;
+            index++;
         }
-        return;
     }
 
     /// <summary>
@@ -490,55 +388,51 @@ public class GUI_fin_functions_script : MonoBehaviour
     /// </summary>
     public virtual string transformInTime( float t)
     {
-        int a;
-        a = 0;
-        int i;
-        i = 0;
-        int n;
-        n = 0;
-        string r = string.Empty;
-        string s = string.Empty;
-        string v = string.Empty;
-        string w;
+        int milliSec = 0;
+        int second = 0;
+        int minute = 0;
+        string string1 = string.Empty;
+        string string2 = string.Empty;
+        string string3 = string.Empty;
+        string time;
         if (t >= 3000)
         {
-            w = "---";
+            time = "---";
         }
         else
         {
-            a = (int)global::UnityEngine.Mathf.Floor((t - global::UnityEngine.Mathf.Floor(t)) * 1000);
-            n = (int)global::UnityEngine.Mathf.Floor(global::UnityEngine.Mathf.Floor(t) / 60);
-            i = (int)(global::UnityEngine.Mathf.Floor(t) - n * 60);
-            r = n.ToString();
-            if (r.Length == 1)
+            milliSec = (int)Mathf.Floor((t - Mathf.Floor(t)) * 1000);
+            minute = (int)Mathf.Floor(Mathf.Floor(t) / 60);
+            second = (int)(Mathf.Floor(t) - minute * 60);
+            string1 = minute.ToString();
+            if (string1.Length == 1)
             {
-                r = "0" + r;
+                string1 = "0" + string1;
             }
-            s = i.ToString();
-            if (s.Length == 1)
+            string2 = second.ToString();
+            if (string2.Length == 1)
             {
-                s = "0" + s;
+                string2 = "0" + string2;
             }
-            v = a.ToString();
-            if (v.Length == 1)
+            string3 = milliSec.ToString();
+            if (string3.Length == 1)
             {
-                v = "00" + v;
+                string3 = "00" + string3;
             }
             else
             {
-                if (v.Length == 2)
+                if (string3.Length == 2)
                 {
-                    v = "0" + v;
+                    string3 = "0" + string3;
                 }
             }
-            w = r + "' " + s + "'' " + v;
+            time = string1 + "' " + string2 + "'' " + string3;
         }
-        return w;
+        return time;
     }
 
     public virtual void hideLog()
     {
-        ((Component)log).gameObject.active = false;
-        return;
+        log.gameObject.active = false;
     }
 }
