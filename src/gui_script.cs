@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -105,18 +104,18 @@ public class gui_script : MonoBehaviour
         gameManager = (game_manager_script) this.scpt.GetComponent(typeof(game_manager_script));
         this.packed = ((AutoSpriteBase) this.pack.GetComponent(typeof(PackedSprite))).GetAnim("AnimationSpeed");
         this.SN_textfield.text = gameManager.vitesse.ToString();
-        this.SN_posMax.text = RuntimeServices.op_Addition("/", game_manager_script.playerMax.ToString());
-        this.SN_posText.text = RuntimeServices.op_Addition("P>", game_manager_script.pos.ToString());
+        this.SN_posMax.text = "/" + game_manager_script.playerMax.ToString();
+        this.SN_posText.text = "P>" + game_manager_script.pos.ToString();
         // Modes up to 1 have no fixed lap count, so the total shows "/X".
         if (scene_manager_script.gameMode > 1)
         {
-            this.SN_lapMax.text = RuntimeServices.op_Addition("/", game_manager_script.lapMax.ToString());
+            this.SN_lapMax.text = "/" + game_manager_script.lapMax.ToString();
         }
         else
         {
             this.SN_lapMax.text = "/X";
         }
-        this.SN_LapNum.text = RuntimeServices.op_Addition("L>", game_manager_script.lapNum.ToString());
+        this.SN_LapNum.text = "L>" + game_manager_script.lapNum.ToString();
         if (game_manager_script.pause_bool)
         {
             pauseMenu.SetActiveRecursively(true);
@@ -148,55 +147,55 @@ public class gui_script : MonoBehaviour
             // Pads to two digits; minutes of 100 or more are shown in full.
             if (this.string1.Length == 1)
             {
-                this.string1 = RuntimeServices.op_Addition("0", this.string1);
+                this.string1 = "0" + this.string1;
             }
             this.string2 = this.second.ToString();
             if (this.string2.Length == 1)
             {
-                this.string2 = RuntimeServices.op_Addition("0", this.string2);
+                this.string2 = "0" + this.string2;
             }
             this.string3 = this.milliSec.ToString();
             if (this.string3.Length == 1)
             {
-                this.string3 = RuntimeServices.op_Addition("00", this.string3);
+                this.string3 = "00" + this.string3;
             }
             else if (this.string3.Length == 2)
             {
-                this.string3 = RuntimeServices.op_Addition("0", this.string3);
+                this.string3 = "0" + this.string3;
             }
-            this.SN_textfieldTotalT.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.string1, "' "), this.string2), "'' "), this.string3);
+            this.SN_textfieldTotalT.text = this.string1 + "' " + this.string2 + "'' " + this.string3;
             this.milliSec = (int) Mathf.Floor((game_manager_script.lapTimer - Mathf.Floor(game_manager_script.lapTimer)) * 1000f);
             this.minute = (int) Mathf.Floor((Mathf.Floor(game_manager_script.lapTimer) / 60f));
             this.second = (int) (Mathf.Floor(game_manager_script.lapTimer) - (this.minute * 60));
             this.string1 = this.minute.ToString();
             if (this.string1.Length == 1)
             {
-                this.string1 = RuntimeServices.op_Addition("0", this.string1);
+                this.string1 = "0" + this.string1;
             }
             this.string2 = this.second.ToString();
             if (this.string2.Length == 1)
             {
-                this.string2 = RuntimeServices.op_Addition("0", this.string2);
+                this.string2 = "0" + this.string2;
             }
             this.string3 = this.milliSec.ToString();
             if (this.string3.Length == 1)
             {
-                this.string3 = RuntimeServices.op_Addition("00", this.string3);
+                this.string3 = "00" + this.string3;
             }
             else if (this.string3.Length == 2)
             {
-                this.string3 = RuntimeServices.op_Addition("0", this.string3);
+                this.string3 = "0" + this.string3;
             }
-            this.SN_textfieldLapT.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.string1, "' "), this.string2), "'' "), this.string3);
+            this.SN_textfieldLapT.text = this.string1 + "' " + this.string2 + "'' " + this.string3;
             // Label text is rebuilt only when lap or position changes.
             if (this.lastLap != game_manager_script.lapNum)
             {
-                this.SN_LapNum.text = RuntimeServices.op_Addition("L>", game_manager_script.lapNum.ToString());
+                this.SN_LapNum.text = "L>" + game_manager_script.lapNum.ToString();
                 this.lastLap = game_manager_script.lapNum;
             }
             if (this.lastPos != game_manager_script.pos)
             {
-                this.SN_posText.text = RuntimeServices.op_Addition("P>", game_manager_script.pos.ToString());
+                this.SN_posText.text = "P>" + game_manager_script.pos.ToString();
                 this.lastPos = game_manager_script.pos;
             }
             this.delais = 0;
@@ -301,7 +300,7 @@ public class gui_script : MonoBehaviour
             }
             // The rank comes from scene_manager_script.pos, not the HUD's game_manager_script.pos.
             finalRank = scene_manager_script.pos;
-                Debug.Log(RuntimeServices.op_Addition("finalRank:", finalRank));
+                Debug.Log("finalRank:" + finalRank);
             LBL.SetActiveRecursively(false);
             getRanks = true;
 
@@ -356,7 +355,7 @@ public class gui_script : MonoBehaviour
         {
             this.menu.SetActiveRecursively(false);
         }
-        this.StartCoroutine_Auto(this.star());
+        this.StartCoroutine(this.star());
     }
 
     public virtual void loader()

@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
 
@@ -30,17 +29,17 @@ public class prefab_ligne_script : MonoBehaviour
         this.string2 = this.second.ToString();
         if (this.string2.Length == 1)
         {
-            this.string2 = RuntimeServices.op_Addition("0", this.string2);
+            this.string2 = "0" + this.string2;
         }
         this.string3 = this.milliSec.ToString();
         if (this.string3.Length == 1)
         {
-            this.string3 = RuntimeServices.op_Addition("00", this.string3);
+            this.string3 = "00" + this.string3;
         }
         else if (this.string3.Length == 2)
         {
-            this.string3 = RuntimeServices.op_Addition("0", this.string3);
+            this.string3 = "0" + this.string3;
         }
-        this.playerTime.Text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(this.string1, "'"), this.string2), "''"), this.string3);
+        this.playerTime.Text = this.string1 + "'" + this.string2 + "''" + this.string3;
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -163,7 +162,7 @@ public class scene_manager_script : MonoBehaviour
         if (scene_manager_script.plateforme == 0)
         {
             UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
-            UnityEngine.Debug.Log(RuntimeServices.Coerce(RuntimeServices.op_Addition("Level loaded : ", SN_Constants.nameOfGUIMenuSceneToUse), typeof(object)));
+            UnityEngine.Debug.Log("Level loaded : " + SN_Constants.nameOfGUIMenuSceneToUse);
 
         }
         else
@@ -171,12 +170,12 @@ public class scene_manager_script : MonoBehaviour
             if (scene_manager_script.plateforme == 3)
             {
                 UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
-                UnityEngine.Debug.Log(RuntimeServices.Coerce(RuntimeServices.op_Addition("Level loaded : ", SN_Constants.nameOfGUIMenuSceneToUse), typeof(object)));
+                UnityEngine.Debug.Log("Level loaded : " + SN_Constants.nameOfGUIMenuSceneToUse);
             }
             else
             {
                 UnityEngine.Application.LoadLevel(SN_Constants.nameOfGUIMenuSceneToUse);
-                UnityEngine.Debug.Log(RuntimeServices.Coerce(RuntimeServices.op_Addition("Level loaded : ", SN_Constants.nameOfGUIMenuSceneToUse), typeof(object)));
+                UnityEngine.Debug.Log("Level loaded : " + SN_Constants.nameOfGUIMenuSceneToUse);
             }
         }
 
@@ -206,12 +205,7 @@ public class scene_manager_script : MonoBehaviour
             scene_manager_script.bytesLoaded = 0;
             for (int i = 0; i <= scene_manager_script.queue.length - 1; i++)
             {
-                object i3 = scene_manager_script.queue[i];
-                if (!(i3 is string))
-                {
-                    i3 = RuntimeServices.Coerce(i3, typeof(string));
-                }
-                scene_manager_script.tempName = (string)i3;
+                scene_manager_script.tempName = (string)scene_manager_script.queue[i];
                 // Each scene reports progress from 0 to 1, so three scenes fully streamed sum to
                 // 3.
                 scene_manager_script.bytesLoaded += UnityEngine.Application.GetStreamProgressForLevel(scene_manager_script.tempName);
@@ -251,11 +245,11 @@ public class scene_manager_script : MonoBehaviour
                 {
                     if ((xmlReader.tagName == "fr" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.DataArrayFr.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.DataArrayFr.Push(xmlReader.content);
                     }
                     if ((xmlReader.tagName == "en" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.DataArrayEn.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.DataArrayEn.Push(xmlReader.content);
                     }
                 }
             }
@@ -299,11 +293,11 @@ public class scene_manager_script : MonoBehaviour
                 {
                     if ((xmlReader.tagName == "name" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.rankName1.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.rankName1.Push(xmlReader.content);
                     }
                     if ((xmlReader.tagName == "score" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.rankScore1.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.rankScore1.Push(xmlReader.content);
                     }
                 }
             }
@@ -313,11 +307,11 @@ public class scene_manager_script : MonoBehaviour
                 {
                     if ((xmlReader.tagName == "name" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.rankName2.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.rankName2.Push(xmlReader.content);
                     }
                     if ((xmlReader.tagName == "score" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.rankScore2.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.rankScore2.Push(xmlReader.content);
                     }
                 }
             }
@@ -327,11 +321,11 @@ public class scene_manager_script : MonoBehaviour
                 {
                     if ((xmlReader.tagName == "name" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.rankName3.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.rankName3.Push(xmlReader.content);
                     }
                     if ((xmlReader.tagName == "score" && xmlReader.isOpeningTag))
                     {
-                        scene_manager_script.rankScore3.Push(RuntimeServices.Coerce(xmlReader.content, typeof(object)));
+                        scene_manager_script.rankScore3.Push(xmlReader.content);
                     }
                 }
             }
@@ -354,12 +348,7 @@ public class scene_manager_script : MonoBehaviour
         i = 0;
         while (i <= scene_manager_script.queue.length - 1)
         {
-            object i2 = scene_manager_script.queue[i];
-            if (!(i2 is string))
-            {
-                i2 = RuntimeServices.Coerce(i2, typeof(string));
-            }
-            scene_manager_script.tempName = (string)i2;
+            scene_manager_script.tempName = (string)scene_manager_script.queue[i];
             if (!(UnityEngine.Application.CanStreamedLevelBeLoaded(scene_manager_script.tempName)))
             {
                 scene_manager_script.itemToLoad += 1;
@@ -387,12 +376,7 @@ public class scene_manager_script : MonoBehaviour
         int i = 0;
         for (i = 0; i <= scene_manager_script.queue.length - 1; i++)
         {
-            object i2 = scene_manager_script.queue[i];
-            if (!(i2 is string))
-            {
-                i2 = RuntimeServices.Coerce(i2, typeof(string));
-            }
-            scene_manager_script.tempName = (string)i2;
+            scene_manager_script.tempName = (string)scene_manager_script.queue[i];
             UnityEngine.Application.LoadLevelAdditive(scene_manager_script.tempName);
         }
         scene_manager_script.queue.Clear();
@@ -408,12 +392,7 @@ public class scene_manager_script : MonoBehaviour
         string text = scene_manager_script.langue;
         if (text == "French")
         {
-            object i = scene_manager_script.DataArrayFr[id];
-            if (!(i is string))
-            {
-                i = RuntimeServices.Coerce(i, typeof(string));
-            }
-            texte = (string)i;
+            texte = (string)scene_manager_script.DataArrayFr[id];
         }
         else
         {
@@ -421,21 +400,11 @@ public class scene_manager_script : MonoBehaviour
             // branch gives the same result as the fallback.
             if (text == "en")
             {
-                object i2 = scene_manager_script.DataArrayEn[id];
-                if (!(i2 is string))
-                {
-                    i2 = RuntimeServices.Coerce(i2, typeof(string));
-                }
-                texte = (string)i2;
+                texte = (string)scene_manager_script.DataArrayEn[id];
             }
             else
             {
-                object i3 = scene_manager_script.DataArrayEn[id];
-                if (!(i3 is string))
-                {
-                    i3 = RuntimeServices.Coerce(i3, typeof(string));
-                }
-                texte = (string)i3;
+                texte = (string)scene_manager_script.DataArrayEn[id];
             }
         }
         return texte;

@@ -214,7 +214,6 @@ namespace UnityEngine
 
 		// Runs the routine at once up to its first yield, then each frame as its yields allow.
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
 
 		// Calls the method by name after time seconds of scaled time.
 		public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, due = Time.time + time }); }

@@ -1,32 +1,6 @@
-// Stand-in for the UnityScript/Boo runtime pieces the converted scripts call: string concatenation
-// and type coercion helpers (Boo.Lang.Runtime.RuntimeServices), UnityScript's dynamic Array, and
-// the enumeration helpers of UnityScript.Lang.UnityRuntimeServices.
+// Stand-in for the UnityScript runtime piece the converted scripts use: UnityScript's dynamic Array.
 using System;
 using System.Collections;
-using System.Globalization;
-
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
-		public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
-		public static string op_Addition(string lhs, object rhs) { return lhs + rhs; }
-
-		// The value itself when it already is of toType; numbers and strings are converted.
-		public static object Coerce(object value, Type toType)
-		{
-			if (value == null || toType.IsInstanceOfType(value)) return value;
-			if (value is IConvertible && (toType.IsPrimitive || toType == typeof(string)))
-				return Convert.ChangeType(value, toType, CultureInfo.InvariantCulture);
-			throw new InvalidCastException("Cannot coerce " + value.GetType() + " to " + toType + ".");
-		}
-
-		public static int UnboxInt32(object value)
-		{
-			return Convert.ToInt32(value, CultureInfo.InvariantCulture);
-		}
-	}
-}
 
 namespace UnityScript.Lang
 {
@@ -72,23 +46,11 @@ namespace UnityScript.Lang
 		{
 			System.Array result = System.Array.CreateInstance(type, Count);
 			for (int i = 0; i < Count; i++)
-				result.SetValue(Boo.Lang.Runtime.RuntimeServices.Coerce(InnerList[i], type), i);
+				result.SetValue(InnerList[i], i);
 			return result;
 		}
 
 		// Null elements are allowed, as in UnityScript.
 		protected override void OnValidate(object value) { }
-	}
-
-	public static class UnityRuntimeServices
-	{
-		public static IEnumerator GetEnumerator(object obj)
-		{
-			return ((IEnumerable)obj).GetEnumerator();
-		}
-
-		// Writes a changed loop variable back into the collection; the elements here are objects
-		// changed in place, so there is nothing to write.
-		public static void Update(IEnumerator enumerator, object newValue) { }
 	}
 }
