@@ -133,15 +133,15 @@ public class SN_AdIntermissionHandler : MonoBehaviour {
 	public virtual void parseXML(string xmlString){
 		
 		
-		var xmlStr = new TinyXmlReader(xmlString);
+		var xmlReader = new TinyXmlReader(xmlString);
 		
 		// Tags may come in any order; a repeated tag overwrites the earlier value. The image path
 		// is appended to adServerURL.
-		while (xmlStr.Read()) {
-			if(xmlStr.tagName == "CAMPAGNE_ID") campaignId = xmlStr.content;
-			if(xmlStr.tagName == "CAMPAGNE_NAME") campaignName = xmlStr.content;
-			if(xmlStr.tagName == "CAMPAGNE_URL") campaignLinkURL = xmlStr.content;
-			if(xmlStr.tagName == "CAMPAGNE_IMAGE") Blackbox.campaignImageURL = adServerURL + xmlStr.content;
+		while (xmlReader.Read()) {
+			if(xmlReader.tagName == "CAMPAGNE_ID") campaignId = xmlReader.content;
+			if(xmlReader.tagName == "CAMPAGNE_NAME") campaignName = xmlReader.content;
+			if(xmlReader.tagName == "CAMPAGNE_URL") campaignLinkURL = xmlReader.content;
+			if(xmlReader.tagName == "CAMPAGNE_IMAGE") Blackbox.campaignImageURL = adServerURL + xmlReader.content;
 		}
 		
 		// An image URL of two characters or fewer counts as no ad.
@@ -160,7 +160,7 @@ public class SN_AdIntermissionHandler : MonoBehaviour {
 	///////////////////////////////
 	public virtual IEnumerator loadInUSponsorLogoFromBackend(){
 		// Placeholder texture; LoadImageIntoTexture resizes it to the downloaded image's size.
-		Blackbox.sponsorLogoTexture = (Texture2D) new Texture2D(4, 4, TextureFormat.ARGB32, false);
+		Blackbox.sponsorLogoTexture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
         sponsorLogoWWW = new WWW(Blackbox.campaignImageURL);
 		
 		// wait it to be downloaded

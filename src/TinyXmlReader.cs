@@ -24,7 +24,7 @@ public class TinyXmlReader
         // idx stays on the last '>' so the next search starts after the tag just read.
         this.idx = this.xmlString.IndexOf("<", this.idx);
         int tagEnd = 0;
-        int found = 0;
+        bool found = false;
         if (this.idx != -1)
         {
             this.idx++;
@@ -32,7 +32,7 @@ public class TinyXmlReader
             if (tagEnd == -1)
             {
                 // A '<' with no closing '>' ends reading and returns false.
-                return (found != 0);
+                return found;
             }
             this.tagName = this.xmlString.Substring(this.idx, tagEnd - this.idx);
             this.idx = tagEnd;
@@ -50,13 +50,13 @@ public class TinyXmlReader
                 int startIndex = this.idx + 1;
                 // Content is the text up to the next '<'; with no later '<' the length is negative
                 // and Substring throws.
-                int contentLength = this.xmlString.IndexOf("<", startIndex) - (this.idx + 1);
+                int contentLength = this.xmlString.IndexOf("<", startIndex) - startIndex;
                 this.content = this.xmlString.Substring(startIndex, contentLength);
                 this.content = this.content.Trim();
             }
-            found = 1;
+            found = true;
         }
-        return (found != 0);
+        return found;
     }
 
     /// <summary>
@@ -65,11 +65,11 @@ public class TinyXmlReader
     /// </summary>
     public virtual bool Read(string endingTag)
     {
-        bool flag = this.Read();
+        bool found = this.Read();
         if ((this.tagName == endingTag) && !this.isOpeningTag)
         {
-            flag = false;
+            found = false;
         }
-        return flag;
+        return found;
     }
 }

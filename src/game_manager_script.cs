@@ -236,8 +236,7 @@ public class game_manager_script : MonoBehaviour
     	{
     		if(SN_DebugEndRace)
     			scene_manager_script.pos = 2;
-    		GameObject guiInput = null;
-    		guiInput = GameObject.Find("GUI_inputs");
+    		GameObject guiInput = GameObject.Find("GUI_inputs");
     		guiInput.GetComponent<gui_script>().startEnd();
     		int plateformTempo = scene_manager_script.plateforme;
     		// The 8 s delay leaves the end screen from startEnd visible before the results scene
@@ -444,8 +443,7 @@ public class game_manager_script : MonoBehaviour
     		if (t.curvePoint == 0 || t.curvePoint == waypoints.Length - 1) edgeCase = true;
     	
     	if (!edgeCase) {
-	    	Array tempTruckArray = new Array();
-	    	tempTruckArray =  truckArray;
+	    	Array tempTruckArray = truckArray;
 	    	
 	    	// Each pass picks the leader among the trucks not yet ranked, gives it rank k + 1 and
 	    	// removes it. For 6 trucks this takes 6 passes.

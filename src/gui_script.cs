@@ -101,8 +101,8 @@ public class gui_script : MonoBehaviour
         inset.height = Screen.height;
         loadingScreen.guiTexture.pixelInset = inset;
         this.scpt = GameObject.Find("game_manager");
-        gameManager = (game_manager_script) this.scpt.GetComponent(typeof(game_manager_script));
-        this.packed = ((AutoSpriteBase) this.pack.GetComponent(typeof(PackedSprite))).GetAnim("AnimationSpeed");
+        gameManager = this.scpt.GetComponent<game_manager_script>();
+        this.packed = this.pack.GetComponent<PackedSprite>().GetAnim("AnimationSpeed");
         this.SN_textfield.text = gameManager.vitesse.ToString();
         this.SN_posMax.text = "/" + game_manager_script.playerMax.ToString();
         this.SN_posText.text = "P>" + game_manager_script.pos.ToString();

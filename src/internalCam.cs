@@ -12,17 +12,17 @@ public class internalCam : MonoBehaviour
 
     public virtual void Start()
     {
-        this.parentObj = (Transform) GameObject.FindWithTag("Player").GetComponent(typeof(Transform));
+        this.parentObj = GameObject.FindWithTag("Player").GetComponent<Transform>();
     }
 
     public virtual void Update()
     {
-        base.transform.position = this.parentObj.TransformPoint(this.relativePosition);
-        base.transform.eulerAngles = this.parentObj.eulerAngles;
+        transform.position = this.parentObj.TransformPoint(this.relativePosition);
+        transform.eulerAngles = this.parentObj.eulerAngles;
         // Field of view widens from 53 at rest to 70 at 25 forward speed units; Lerp clamps, so
         // reversing stays 53.
-        base.transform.camera.fieldOfView = Mathf.Lerp(53, 70, this.parentObj.InverseTransformDirection(this.parentObj.rigidbody.velocity).z / 25f);
+        transform.camera.fieldOfView = Mathf.Lerp(53, 70, this.parentObj.InverseTransformDirection(this.parentObj.rigidbody.velocity).z / 25f);
         // Tilts the view with throttle and steering input, 5 degrees per full unit.
-        base.transform.Rotate(-Vehicle.throttle * 5f, Vehicle.steer * 5f, -Vehicle.steer * 5f);
+        transform.Rotate(-Vehicle.throttle * 5f, Vehicle.steer * 5f, -Vehicle.steer * 5f);
     }
 }

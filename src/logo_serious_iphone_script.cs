@@ -47,7 +47,7 @@ public class logo_serious_iphone_script : MonoBehaviour
                 // Scales the logo to screen width and centres it vertically; if too tall it is
                 // drawn from the top and cropped.
                 scale = Screen.width * 1f / this.logoTexture.width;
-                Debug.Log(((Screen.width + "+") + this.logoTexture.width) + "+" + scale);
+                Debug.Log(Screen.width + "+" + this.logoTexture.width + "+" + scale);
                 if ((this.logoTexture.height * scale) < Screen.height)
                 {
                     this.targetY = (Screen.height / 2) - ((this.logoTexture.height * scale) / 2f);
@@ -56,7 +56,7 @@ public class logo_serious_iphone_script : MonoBehaviour
                 {
                     this.targetY = 0f;
                 }
-                GUI.DrawTexture(new Rect(0f, this.targetY, (float) Screen.width, this.logoTexture.height * scale), this.logoTexture);
+                GUI.DrawTexture(new Rect(0f, this.targetY, Screen.width, this.logoTexture.height * scale), this.logoTexture);
             }
         }
         else

@@ -22,7 +22,7 @@ public class preload_script : MonoBehaviour
                 loading_S.texture = this.textureMini;
             }
             preload_script.loading = loading_S;
-            loading_S.pixelInset = new Rect((float) (-Screen.width / 2), (float) (-Screen.height / 2), (float) Screen.width, (float) Screen.height);
+            loading_S.pixelInset = new Rect(-Screen.width / 2, -Screen.height / 2, Screen.width, Screen.height);
         }
         // Loads the manager scene on top so this loading texture stays until hide is called.
         Application.LoadLevelAdditive("scene_manager");

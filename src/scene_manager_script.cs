@@ -233,8 +233,7 @@ public class scene_manager_script : MonoBehaviour
     /// </summary>
     public virtual void XMLData()
     {
-        var xmlContent = this.texte.text;
-        var xmlReader = new TinyXmlReader(xmlContent);
+        var xmlReader = new TinyXmlReader(this.texte.text);
         // The outer loop skips everything until a texte opening tag, and the inner Read("texte")
         // stops at that element's end.
         while (xmlReader.Read())
@@ -283,8 +282,7 @@ public class scene_manager_script : MonoBehaviour
         scene_manager_script.rankScore2.Clear();
         scene_manager_script.rankName3.Clear();
         scene_manager_script.rankScore3.Clear();
-        var xmlContent = t;
-        var xmlReader = new TinyXmlReader(xmlContent);
+        var xmlReader = new TinyXmlReader(t);
         while (xmlReader.Read())
         {
             if ((xmlReader.tagName == "rank1" && xmlReader.isOpeningTag))
@@ -345,7 +343,6 @@ public class scene_manager_script : MonoBehaviour
     {
         int i = 0;
         scene_manager_script.itemToLoad = 0;
-        i = 0;
         while (i <= scene_manager_script.queue.length - 1)
         {
             scene_manager_script.tempName = (string)scene_manager_script.queue[i];
@@ -373,8 +370,7 @@ public class scene_manager_script : MonoBehaviour
     /// </summary>
     public static void finishLoad()
     {
-        int i = 0;
-        for (i = 0; i <= scene_manager_script.queue.length - 1; i++)
+        for (int i = 0; i <= scene_manager_script.queue.length - 1; i++)
         {
             scene_manager_script.tempName = (string)scene_manager_script.queue[i];
             UnityEngine.Application.LoadLevelAdditive(scene_manager_script.tempName);

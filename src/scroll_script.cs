@@ -10,15 +10,15 @@ public class scroll_script : MonoBehaviour
 {
     public float delayer;
     public int move;
-    public UnityEngine.GameObject spt1;
+    public GameObject spt1;
     public int posX_1;
     public int posY_1;
     public float posZ_1;
-    public UnityEngine.GameObject spt2;
+    public GameObject spt2;
     public int posX_2;
     public int posY_2;
     public float posZ_2;
-    public UnityEngine.GameObject spt3;
+    public GameObject spt3;
     public int posX_3;
     public int posY_3;
     public float posZ_3;
@@ -37,50 +37,50 @@ public class scroll_script : MonoBehaviour
         // Both divisors are fixed at 1, so all positions below are in raw pixels.
         this.screenWidth = 1;
         this.screenHeight = 1;
-        UnityEngine.MonoBehaviour.print("Screen.width:" + UnityEngine.Screen.width);
-        UnityEngine.MonoBehaviour.print("Screen.height:" + UnityEngine.Screen.height);
+        print("Screen.width:" + Screen.width);
+        print("Screen.height:" + Screen.height);
         this.scrt1 = this.spt1.GetComponent<PackedSprite>();
         this.scrt2 = this.spt2.GetComponent<PackedSprite>();
         this.scrt3 = this.spt3.GetComponent<PackedSprite>();
         this.x_1 = this.posX_1 / this.screenWidth;
         this.x_2 = this.posX_2 / this.screenWidth;
         this.x_3 = this.posX_3 / this.screenWidth;
-        this.next = UnityEngine.Time.time + this.delayer;
+        this.next = Time.time + this.delayer;
     }
 
     public virtual void Update()
     {
         // Moves only once every delayer seconds, by the distance of the time since the last move.
-        if ((UnityEngine.Time.time >= this.next))
+        if (Time.time >= this.next)
         {
-            var speed = (this.move / this.screenWidth) * (UnityEngine.Time.time - (this.next - this.delayer));
-            this.next = UnityEngine.Time.time + this.delayer;
-            this.x_1 -= speed;
-            this.x_2 -= speed;
-            this.x_3 -= speed;
+            var distance = (this.move / this.screenWidth) * (Time.time - (this.next - this.delayer));
+            this.next = Time.time + this.delayer;
+            this.x_1 -= distance;
+            this.x_2 -= distance;
+            this.x_3 -= distance;
             // At most one sprite wraps per step, moving it 3000 px right after it reaches -1100
             // px, so -1100 becomes 1900.
-            if ((this.x_1 <= (-1100 / this.screenWidth)))
+            if (this.x_1 <= (-1100 / this.screenWidth))
             {
                 this.x_1 += (3000 / this.screenWidth);
             }
             else
             {
-                if ((this.x_2 <= (-1100 / this.screenWidth)))
+                if (this.x_2 <= (-1100 / this.screenWidth))
                 {
                     this.x_2 += (3000 / this.screenWidth);
                 }
                 else
                 {
-                    if ((this.x_3 <= (-1100 / this.screenWidth)))
+                    if (this.x_3 <= (-1100 / this.screenWidth))
                     {
                         this.x_3 += (3000 / this.screenWidth);
                     }
                 }
             }
-            this.scrt1.PositionOnScreen(UnityEngine.Mathf.FloorToInt(this.x_1), (int)(this.posY_1 / this.screenHeight), this.posZ_1);
-            this.scrt2.PositionOnScreen(UnityEngine.Mathf.FloorToInt(this.x_2), (int)(this.posY_2 / this.screenHeight), this.posZ_2);
-            this.scrt3.PositionOnScreen(UnityEngine.Mathf.FloorToInt(this.x_3), (int)(this.posY_3 / this.screenHeight), this.posZ_3);
+            this.scrt1.PositionOnScreen(Mathf.FloorToInt(this.x_1), (int)(this.posY_1 / this.screenHeight), this.posZ_1);
+            this.scrt2.PositionOnScreen(Mathf.FloorToInt(this.x_2), (int)(this.posY_2 / this.screenHeight), this.posZ_2);
+            this.scrt3.PositionOnScreen(Mathf.FloorToInt(this.x_3), (int)(this.posY_3 / this.screenHeight), this.posZ_3);
         }
     }
 }

@@ -8,9 +8,9 @@ using UnityEngine;
 [Serializable]
 public class previewPoint
 {
-    public UnityEngine.GameObject startPos;
-    public UnityEngine.GameObject endPos;
-    public UnityEngine.GameObject targetPoint;
+    public GameObject startPos;
+    public GameObject endPos;
+    public GameObject targetPoint;
     public float processTime;
 }
 
