@@ -79,11 +79,11 @@ public class InputManagerIphone : MonoBehaviour {
 	public virtual void throttleFunctionTouchButtonsVersion() {
 		if(keyboardThrottlingInputRightNow==true)	return;
 		float smoothTime = 4;
-		float trotteVelocity = 0;
+		float throttleVelocity = 0;
 		//	Smooth out the value of the buttons and map them to values the car controll script
 		//	can work with (the buttons values are 0 or 1, and we need -1 to 1 for complete operation).
-		if(braking ==  true) throttle = Mathf.SmoothDamp(throttle,-1,ref trotteVelocity,smoothTime*Time.deltaTime);
-		else if(acc == true) throttle = Mathf.SmoothDamp(throttle,1,ref trotteVelocity,smoothTime*Time.deltaTime);
+		if(braking ==  true) throttle = Mathf.SmoothDamp(throttle,-1,ref throttleVelocity,smoothTime*Time.deltaTime);
+		else if(acc == true) throttle = Mathf.SmoothDamp(throttle,1,ref throttleVelocity,smoothTime*Time.deltaTime);
 		else                 throttle = 0;
 		acc = false;
 		braking = false;

@@ -696,10 +696,10 @@ public class Vehicle : MonoBehaviour
 	public void ApplyStabilizator()
 	{
 		WheelHit hit;
-		float travelL = 1.0f;
-		float travelR = 1.0f;
-		float travelF = 1.0f;
-		float travelB = 1.0f;
+		float travelFL = 1.0f;
+		float travelFR = 1.0f;
+		float travelBR = 1.0f;
+		float travelBL = 1.0f;
 		
 		float antiRoll = 150000.0f;
 		
@@ -707,40 +707,40 @@ public class Vehicle : MonoBehaviour
 		// friction 0.25.
 		Vector3 vel = -(rigidbody.velocity*500);
 		
-		bool groundedL = collidFL.GetGroundHit(out hit); //returns true/false to see if the front left wheel is grounded
-		if(groundedL) 
+		bool groundedFL = collidFL.GetGroundHit(out hit); //returns true/false to see if the front left wheel is grounded
+		if(groundedFL) 
 		{
 			// Travel is 1 when a wheel is in the air; the offset of 0.5 and factor of 4 map the
 			// contact depth onto that scale.
-			travelL = (-transfFL.InverseTransformPoint(hit.point).y - 0.5f) * 4;
+			travelFL = (-transfFL.InverseTransformPoint(hit.point).y - 0.5f) * 4;
 				if(hit.collider.material.dynamicFriction != 0.25f )
 				{
 					rigidbody.AddForceAtPosition(vel, transfFL.position);
 				}
 		}
-		bool groundedR = collidFR.GetGroundHit(out hit); //returns true/false to see if the front right wheel is grounded
-		if(groundedR) 
+		bool groundedFR = collidFR.GetGroundHit(out hit); //returns true/false to see if the front right wheel is grounded
+		if(groundedFR) 
 		{
-			travelR = (-transfFR.InverseTransformPoint(hit.point).y - 0.5f) * 4;
+			travelFR = (-transfFR.InverseTransformPoint(hit.point).y - 0.5f) * 4;
 				if(hit.collider.material.dynamicFriction != 0.25f )
 				{
 					rigidbody.AddForceAtPosition(vel, transfFR.position);
 				}
 		}
 		
-		bool groundedB = collidBL.GetGroundHit(out hit); //returns true/false to see if the back left wheel is grounded
-		if(groundedB) 
+		bool groundedBL = collidBL.GetGroundHit(out hit); //returns true/false to see if the back left wheel is grounded
+		if(groundedBL) 
 		{
-			travelB = (-transfBL.InverseTransformPoint(hit.point).y - 0.5f) * 4;
+			travelBL = (-transfBL.InverseTransformPoint(hit.point).y - 0.5f) * 4;
 				if(hit.collider.material.dynamicFriction != 0.25f )
 				{
 					rigidbody.AddForceAtPosition(vel, transfBL.position);
 				}
 		}
-		bool groundedF = collidBR.GetGroundHit(out hit); //returns true/false to see if the back right wheel is grounded
-		if(groundedF) 
+		bool groundedBR = collidBR.GetGroundHit(out hit); //returns true/false to see if the back right wheel is grounded
+		if(groundedBR) 
 		{
-			travelF = (-transfBR.InverseTransformPoint(hit.point).y - 0.5f) * 4;
+			travelBR = (-transfBR.InverseTransformPoint(hit.point).y - 0.5f) * 4;
 				if(hit.collider.material.dynamicFriction != 0.25f )
 				{
 					rigidbody.AddForceAtPosition(vel, transfBR.position);
@@ -749,16 +749,16 @@ public class Vehicle : MonoBehaviour
 
 		float discount = 0.25f;
 		// Side-to-side and front-to-back travel differences push the wheels back level; the
-		// diagonal terms take a quarter of the weight.
-		float antiRollF = (travelL - travelR) * antiRoll;
-		float antiRollR = (travelB - travelF) * antiRoll;
-		float antiRollD = (travelL - travelB) * antiRoll*discount;
-		float antiRollT = (travelR - travelF) * antiRoll*discount;
+		// front-to-back terms take a quarter of the weight.
+		float antiRollF = (travelFL - travelFR) * antiRoll;
+		float antiRollR = (travelBL - travelBR) * antiRoll;
+		float antiRollLeft = (travelFL - travelBL) * antiRoll*discount;
+		float antiRollRight = (travelFR - travelBR) * antiRoll*discount;
 		
-		if(groundedL) rigidbody.AddForceAtPosition(transfFL.up * -(antiRollF-antiRollD), transfFL.position); 
-		if(groundedR) rigidbody.AddForceAtPosition(transfFR.up * (antiRollF+antiRollT), transfFR.position); 
-		if(groundedB) rigidbody.AddForceAtPosition(transfBL.up * -(antiRollR-antiRollD), transfBL.position); 
-		if(groundedF) rigidbody.AddForceAtPosition(transfBR.up * (antiRollR+antiRollT), transfBR.position); 
+		if(groundedFL) rigidbody.AddForceAtPosition(transfFL.up * -(antiRollF-antiRollLeft), transfFL.position); 
+		if(groundedFR) rigidbody.AddForceAtPosition(transfFR.up * (antiRollF+antiRollRight), transfFR.position); 
+		if(groundedBL) rigidbody.AddForceAtPosition(transfBL.up * -(antiRollR-antiRollLeft), transfBL.position); 
+		if(groundedBR) rigidbody.AddForceAtPosition(transfBR.up * (antiRollR+antiRollRight), transfBR.position); 
 	}
 
 	//Sets the steer angle of the front wheels from the steering input and the current speed

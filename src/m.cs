@@ -9,11 +9,11 @@ public class m : MonoBehaviour
 	/// </summary>
 	public void Awake () 
 	{
-		List<Transform> temp_waypoins_list = new List<Transform>();
+		List<Transform> temp_waypoints_list = new List<Transform>();
 		foreach (Transform tf in transform)
 		{
-			temp_waypoins_list.Add(tf);
+			temp_waypoints_list.Add(tf);
 		}
-		game_manager_script.waypoints = temp_waypoins_list.ToArray();
+		game_manager_script.waypoints = temp_waypoints_list.ToArray();
 	}
 }

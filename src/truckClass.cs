@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//The data available for every taxi
+//The data available for every truck
 [System.Serializable]
 public class truckClass
 {
@@ -19,7 +19,7 @@ public class truckClass
 	public int totalPoints;
 }
 
-//The data available for every opposite taxi
+//The data available for every opposing truck
 [System.Serializable]
 public class opposant
 {
